@@ -1,0 +1,62 @@
+using System.Drawing;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Parameters;
+using Grasshopper.Kernel.Types;
+using SimplexGh.UIWidgets;
+
+namespace SimplexGh
+{
+    public class SoilRock_OBSOLETE_1_1_0 : SubComponent
+    {
+        public override string name()
+        {
+            return "Rock";
+        }
+
+        public override string display_name()
+        {
+            return "Rock";
+        }
+
+        public override void registerEvaluationUnits(EvaluationUnitManager mngr)
+        {
+            var u = new EvaluationUnit(
+                name(), 
+                display_name(), 
+                "Create a rock soil material");
+            u.Icon = Properties.Resources.soil_material;
+
+            mngr.RegisterUnit(u);
+
+            u.RegisterInputParam(
+                new Param_Number(), 
+                "Rk", 
+                "Rk", 
+                "Characteristic bearing capacity for rock [kN/m2].", GH_ParamAccess.item, new GH_Number(500));
+            u.Inputs[u.Inputs.Count - 1].Parameter.Optional = true;
+
+            u.RegisterInputParam(
+                new Param_Number(), 
+                "Gamma", 
+                "Gamma", 
+                "Density of soil above groundwaterlevel (dry density) [kN/m3].\nTypically 16-20 kN/m2.", GH_ParamAccess.item, new GH_Number(20));
+            u.Inputs[u.Inputs.Count - 1].Parameter.Optional = true;
+
+            u.RegisterInputParam(
+                new Param_Number(), 
+                "GammaEff", 
+                "GammaEff", 
+                "Effective density of soil below groundwaterlevel (satured density minus water density) [kN/m3].\nNote: If the value is set to 0, the settlement will not be calculated.", GH_ParamAccess.item, new GH_Number(10));
+            u.Inputs[u.Inputs.Count - 1].Parameter.Optional = true;
+
+            u.RegisterInputParam(
+                new Param_Number(), 
+                "M0", 
+                "M0", 
+                "Elasticity modulus of soil [kN/m2].\nTypically 5000-50000 kN/m2.\nNote: If the value is set to 0, the settlement will not be calculated.", GH_ParamAccess.item, new GH_Number(50000));
+            u.Inputs[u.Inputs.Count - 1].Parameter.Optional = true;
+        }
+
+    }
+
+}

@@ -7,9 +7,7 @@ namespace SimplexGh
   using StruOM.Foundations;
   using StruOM.Loading;
   using StruOM.Geometry;
-  using StruOM.Results;
   using StruOM.Settings;
-  using StruOM.Visualization;
 
   public class Project : GH.GH_Component
   {
@@ -49,13 +47,13 @@ namespace SimplexGh
       var projInfo = new StruOM.ProjectInfo("Sample model", "Default start-up project", "Sample project", "Location", "Company name", "NN", "");
       DA.GetData(0, ref projInfo);
 
-      Foundation fund = default;
+      StruOM.Foundations.Foundation fund = default;
       DA.GetData(1, ref fund);
 
       var foundLoads = new List<FoundationLoad>();
       DA.GetDataList(2, foundLoads);
 
-      var soil = Soil.Simple(300000, 200000, 0.1, "Soil");   
+      var soil = StruOM.Foundations.Soil.Simple(300000, 200000, 0.1, "Soil");   
       DA.GetData(3, ref soil);
 
       var calcSettings = new CalculationSettings();
@@ -65,10 +63,10 @@ namespace SimplexGh
       var foundLevel = 0.0;
       if(fund is ISimpleFoundation)
       {
-        foundLevel = fund is PointFoundation
-          ? (fund as PointFoundation).Center.Z
-          : fund is LineFoundation
-          ? (fund as LineFoundation).Center.Z
+        foundLevel = fund is StruOM.Foundations.PointFoundation
+          ? (fund as StruOM.Foundations.PointFoundation).Center.Z
+          : fund is StruOM.Foundations.LineFoundation
+          ? (fund as StruOM.Foundations.LineFoundation).Center.Z
           : 0.0; 
       }
       

@@ -65,7 +65,7 @@ namespace SimplexGh
             string material = Material.B500;
             DA.GetData(5, ref material);
 
-            Material material_enum = Materials.FromName(material, StruOM.Materials.MaterialType.rebar);
+            Material material_enum = Materials.FromName(material, StruOM.Materials.MaterialType.SteelBars);
             StruOM.FoundationSide zone_enum = (StruOM.FoundationSide)Enum.Parse(typeof(StruOM.FoundationSide), zone);
 
             StruOM.Layer layer = new StruOM.Layer(diameter, spacing, concCover, sideCover, material_enum, zone_enum, "layer");

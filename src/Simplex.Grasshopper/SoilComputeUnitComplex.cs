@@ -33,5 +33,20 @@ namespace SimplexGh
             unit.RegisterInputParam(new Param_GenericObject(), "Borehole", "Borehole",
                 "Borehole object.", GH_ParamAccess.item);
         }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            double depthLimit = -4.0, groundWater = -1.0;
+            DA.GetData(0, ref depthLimit);
+            DA.GetData(1, ref groundWater);
+            StruOM.Foundations.Borehole borehole = null;
+            DA.GetData(2, ref borehole);
+
+            var soil = StruOM.Foundations.Soil.Complex(depthLimit, groundWater, borehole);
+            DA.SetData(0, soil);
+        }
     }
 }

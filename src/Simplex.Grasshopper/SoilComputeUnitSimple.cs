@@ -34,5 +34,20 @@ namespace SimplexGh
                 GH_ParamAccess.item, new GH_Number(0.1));
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
         }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            double uls = 300, sls = 200, friction = 0.1;
+            DA.GetData(0, ref uls);
+            DA.GetData(1, ref sls);
+            DA.GetData(2, ref friction);
+
+            // kN/m2 -> N/m2
+            var soil = StruOM.Foundations.Soil.Simple(uls * 1e3, sls * 1e3, friction, "Soil");
+            DA.SetData(0, soil);
+        }
     }
 }

@@ -59,6 +59,29 @@ namespace SimplexGh
                 GH_ParamAccess.item, new GH_Colour(_color));
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
         }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            string mtrlName = name();
+            DA.GetData(0, ref mtrlName);
+            string model = "Linear";
+            DA.GetData(1, ref model);
+            double phik = 35, ck = 0, cuk = 40, gamma = 16, gammaEff = 8, m0 = 5000;
+            DA.GetData(2, ref phik);
+            DA.GetData(3, ref ck);
+            DA.GetData(4, ref cuk);
+            DA.GetData(5, ref gamma);
+            DA.GetData(6, ref gammaEff);
+            DA.GetData(7, ref m0);
+            Color color = _color;
+            DA.GetData(8, ref color);
+
+            var material = StruOM.Materials.Material.SoilCombined(mtrlName, model, phik, ck, cuk, gamma, gammaEff, m0, color);
+            DA.SetData(0, material);
+        }
     }
 
 
@@ -110,6 +133,28 @@ namespace SimplexGh
                 GH_ParamAccess.item, new GH_Colour(_color));
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
         }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            string mtrlName = name();
+            DA.GetData(0, ref mtrlName);
+            string model = "Linear";
+            DA.GetData(1, ref model);
+            double phik = 35, ck = 0, gamma = 18, gammaEff = 10, m0 = 20000;
+            DA.GetData(2, ref phik);
+            DA.GetData(3, ref ck);
+            DA.GetData(4, ref gamma);
+            DA.GetData(5, ref gammaEff);
+            DA.GetData(6, ref m0);
+            Color color = _color;
+            DA.GetData(7, ref color);
+
+            var material = StruOM.Materials.Material.SoilDrained(mtrlName, model, phik, ck, gamma, gammaEff, m0, color);
+            DA.SetData(0, material);
+        }
     }
 
     public class SoilRock : SubComponent
@@ -155,6 +200,27 @@ namespace SimplexGh
                 GH_ParamAccess.item, new GH_Colour(_color));
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
         }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            string mtrlName = name();
+            DA.GetData(0, ref mtrlName);
+            string model = "Linear";
+            DA.GetData(1, ref model);
+            double rk = 500, gamma = 20, gammaEff = 10, m0 = 50000;
+            DA.GetData(2, ref rk);
+            DA.GetData(3, ref gamma);
+            DA.GetData(4, ref gammaEff);
+            DA.GetData(5, ref m0);
+            Color color = _color;
+            DA.GetData(6, ref color);
+
+            var material = StruOM.Materials.Material.SoilRock(mtrlName, model, rk, gamma, gammaEff, m0, color);
+            DA.SetData(0, material);
+        }
     }
 
     public class SoilUnDrained : SubComponent
@@ -199,6 +265,27 @@ namespace SimplexGh
                 "Color of the soil material.",
                 GH_ParamAccess.item, new GH_Colour(_color));
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
+        }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            string mtrlName = name();
+            DA.GetData(0, ref mtrlName);
+            string model = "Linear";
+            DA.GetData(1, ref model);
+            double cuk = 100, gamma = 18, gammaEff = 10, m0 = 20000;
+            DA.GetData(2, ref cuk);
+            DA.GetData(3, ref gamma);
+            DA.GetData(4, ref gammaEff);
+            DA.GetData(5, ref m0);
+            Color color = _color;
+            DA.GetData(6, ref color);
+
+            var material = StruOM.Materials.Material.SoilUnDrained(mtrlName, model, cuk, gamma, gammaEff, m0, color);
+            DA.SetData(0, material);
         }
     }
 }

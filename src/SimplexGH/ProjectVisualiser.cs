@@ -25,7 +25,7 @@ namespace SimplexGh
         private ColoringRadioButtonGroup _coloringButtons = new ColoringRadioButtonGroup(0, "");
         private SliderParamServer _sliderParams = new SliderParamServer();
 
-        private List<ProjectInfo> _infos = new List<ProjectInfo>();
+        private List<StruOM.ProjectInfo> _infos = new List<StruOM.ProjectInfo>();
         private List<LabelData> _materialLabels = new List<LabelData>();
         private List<LabelData> _idLabels = new List<LabelData>();
         private List<LabelDataList> _stratumLabels = new List<LabelDataList>();
@@ -349,7 +349,7 @@ namespace SimplexGh
 
         protected override void SolveInstance(IGH_DataAccess DA, EvaluationUnit unit)
         {
-            Project project = null;
+            StruOM.Project project = null;
             DA.GetData(0, ref project);
             if (project == null)
                 return;
@@ -361,7 +361,7 @@ namespace SimplexGh
             DA.GetData(2, ref loadName);
 
             // Get model foundation
-            if (!project.Model.TryGetFoundations(out List<Foundation> modelFoundations))
+            if (!project.Model.TryGetFoundations(out List<StruOM.Foundations.Foundation> modelFoundations))
                 throw new InvalidOperationException("No foundations in project model.");
 
             var foundation = modelFoundations[0];
@@ -424,7 +424,7 @@ namespace SimplexGh
             }
         }
 
-        private void SetFoundationGeometry(Foundation foundation)
+        private void SetFoundationGeometry(StruOM.Foundations.Foundation foundation)
         {
             // Get foundation geometry dimensions
             var (fndMainWidth, fndMainLength, fndMainHeight) = GetFoundationDimensions(foundation);
@@ -471,7 +471,7 @@ namespace SimplexGh
 
             _foundGeometryData.Add(fndGeom);
 
-            if (foundation is LineFoundation)
+            if (foundation is StruOM.Foundations.LineFoundation)
             {
                 var hatchesFnd = CreateLnFoundHatch(fndMesh);
                 hatchesFnd.AddRange(CreateLnFoundHatch(supMesh));
@@ -485,17 +485,17 @@ namespace SimplexGh
             }
         }
 
-        private (double width, double length, double height) GetFoundationDimensions(Foundation foundation)
+        private (double width, double length, double height) GetFoundationDimensions(StruOM.Foundations.Foundation foundation)
         {
             switch (foundation)
             {
-                case LineFoundation lnFnd:
+                case StruOM.Foundations.LineFoundation lnFnd:
                     var fndWidthLn = lnFnd.Height;
                     var fndLengthLn = lnFnd.BottomWidth;
 
                     return (fndLengthLn, _sliderParams.SoilYScale, fndWidthLn);
 
-                case PointFoundation pnFnd:
+                case StruOM.Foundations.PointFoundation pnFnd:
                     var fndHeightPn = pnFnd.Height;
 
                     switch (pnFnd.Shape)
@@ -514,17 +514,17 @@ namespace SimplexGh
             }
         }
 
-        private (double width, double length, double widthEcc, double lengthEcc) GetSuperstructureDimensions(Foundation foundation)
+        private (double width, double length, double widthEcc, double lengthEcc) GetSuperstructureDimensions(StruOM.Foundations.Foundation foundation)
         {
             switch (foundation)
             {
-                case LineFoundation lnFnd:
+                case StruOM.Foundations.LineFoundation lnFnd:
                     var supWidthLn = lnFnd.TopWidth;
                     var supWidthEccLn = lnFnd.TopWidthEccentricity;
 
                     return (supWidthLn, _sliderParams.SoilYScale, supWidthEccLn, 0);
 
-                case PointFoundation pnFnd:
+                case StruOM.Foundations.PointFoundation pnFnd:
 
                     switch (pnFnd.Shape)
                     {
@@ -544,7 +544,7 @@ namespace SimplexGh
             }
         }
 
-        private static Plane GetFoundationPlane(Foundation foundation)
+        private static Plane GetFoundationPlane(StruOM.Foundations.Foundation foundation)
         {
             var origin = foundation switch
             {
@@ -619,7 +619,7 @@ namespace SimplexGh
             return result;
         }
 
-        private void SetReinforcementGeometry(Reinforcement reinf, Foundation foundation)
+        private void SetReinforcementGeometry(StruOM.Reinforcement reinf, StruOM.Foundations.Foundation foundation)
         {
             // Get foundation geometry dimensions
             var (fndMainWidth, fndMainLength, fndMainHeight) = GetFoundationDimensions(foundation);
@@ -631,7 +631,7 @@ namespace SimplexGh
             var rebars = reinf.Rebars;
 
             // Add ghost rebars
-            if (foundation is LineFoundation lnFnd && _checkboxParams.RenderGhostReinf)
+            if (foundation is StruOM.Foundations.LineFoundation lnFnd && _checkboxParams.RenderGhostReinf)
                 rebars = AddGhostRebars(new List<Rebar>(rebars), lnFnd);
 
             // Set rebar geometries
@@ -665,7 +665,7 @@ namespace SimplexGh
             }
         }
 
-        private static List<Rebar> AddGhostRebars(List<Rebar> rebars, LineFoundation foundation)
+        private static List<Rebar> AddGhostRebars(List<Rebar> rebars, StruOM.Foundations.LineFoundation foundation)
         {
             var concrMeanTensileStrength = foundation.Material.GetConcreteMeanTensileStrength();
             var rebarYieldStrength = rebars[0].Layer.Material.GetRebarYieldStrength();
@@ -848,7 +848,7 @@ namespace SimplexGh
             _reinfGeometryData.Add(pGeom);
         }
 
-        private void SetSoilGeometry(Soil soil, Foundation foundation)
+        private void SetSoilGeometry(StruOM.Foundations.Soil soil, StruOM.Foundations.Foundation foundation)
         {
             var fndPlane = GetFoundationPlane(foundation);
             var (fndWidth, fndLength, _) = GetFoundationDimensions(foundation);
@@ -859,13 +859,13 @@ namespace SimplexGh
             var geoWidth = fndWidth * _sliderParams.SoilXScale;
             var geoLength = fndLength * _sliderParams.SoilYScale;
 
-            if (foundation is LineFoundation)
+            if (foundation is StruOM.Foundations.LineFoundation)
                 geoLength = fndLength;
 
             CreateStratumGeometry(soil, fndPlane, geoWidth, geoLength, foundation.Color);
         }
 
-        private void CreateStratumGeometry(Soil soil, Plane fndPlane, double width, double length, Color fndColor)
+        private void CreateStratumGeometry(StruOM.Foundations.Soil soil, Plane fndPlane, double width, double length, Color fndColor)
         {
             var stratums = soil.Boreholes[0].Stratums;
             var levels = soil.Boreholes[0].StratumTopLevels;
@@ -938,7 +938,7 @@ namespace SimplexGh
             label = new LabelData(labelText, labelPos, color);
         }
 
-        private void CreateGroundWaterGeometry(Soil soil, Plane fndPlane, double width, double length, Color color, out LabelData label)
+        private void CreateGroundWaterGeometry(StruOM.Foundations.Soil soil, Plane fndPlane, double width, double length, Color color, out LabelData label)
         {
             var gwLevel = soil.Boreholes[0].GroundWaterLevel;
             var gwPlane = new Plane(new Point3d(fndPlane.OriginX, fndPlane.OriginY, gwLevel), Vector3d.XAxis, Vector3d.YAxis);
@@ -958,7 +958,7 @@ namespace SimplexGh
             label = new LabelData(labelText, labelPos, color);
         }
 
-        private void SetMaterialLabelData(Foundation foundation)
+        private void SetMaterialLabelData(StruOM.Foundations.Foundation foundation)
         {
             var (fndWidth, fndLength, fndHeight) = GetFoundationDimensions(foundation);
             var fndPlane = GetFoundationPlane(foundation);
@@ -974,7 +974,7 @@ namespace SimplexGh
             _materialLabels.Add(label);
         }
 
-        private void SetElementIdLabelData(Foundation foundation)
+        private void SetElementIdLabelData(StruOM.Foundations.Foundation foundation)
         {
             var (fndWidth, fndLength, fndHeight) = GetFoundationDimensions(foundation);
             var fndPlane = GetFoundationPlane(foundation);
@@ -990,7 +990,7 @@ namespace SimplexGh
             _idLabels.Add(label);
         }
 
-        private void SetLoadData(string ldName, LoadModel ldModel, Foundation foundation)
+        private void SetLoadData(string ldName, LoadModel ldModel, StruOM.Foundations.Foundation foundation)
         {
             // Check if load data is specified
             if (string.IsNullOrEmpty(ldName))
@@ -1008,8 +1008,8 @@ namespace SimplexGh
             // Create load labels
             var units = foundation switch
             {
-                PointFoundation => ("kN ", "kNm"),
-                LineFoundation => ("kN/m ", "kNm/m"),
+                StruOM.Foundations.PointFoundation => ("kN ", "kNm"),
+                StruOM.Foundations.LineFoundation => ("kN/m ", "kNm/m"),
                 _ => ("", ""),
             };
 
@@ -1032,8 +1032,8 @@ namespace SimplexGh
 
             var loadDisplayPositions = foundation switch
             {
-                PointFoundation => new List<Point3d>(1) { posRef },
-                LineFoundation => divPoints.ToList(),
+                StruOM.Foundations.PointFoundation => new List<Point3d>(1) { posRef },
+                StruOM.Foundations.LineFoundation => divPoints.ToList(),
                 _ => throw new NotImplementedException("Unsupported foundation type.")
             };
 

@@ -1,9 +1,7 @@
-using Eto.Forms;
 using Grasshopper.Kernel;
 using IdentityModel.OidcClient;
 using Ng.Frontend.Foundation;
 using Simplex.Engine;
-using Sdk;
 using System;
 using System.IO;
 
@@ -34,7 +32,7 @@ namespace SimplexGh
             string path = "";
             DA.GetData(0, ref path);
             string json = System.IO.File.ReadAllText(path);
-            Project p = Engine.FrontendFoundationJson2Message(json);
+            Ng.Frontend.Foundation.Project p = Engine.FrontendFoundationJson2Message(json);
 
             DA.SetData(0, p);
         }

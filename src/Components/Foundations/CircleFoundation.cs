@@ -48,7 +48,7 @@ namespace SimplexGh
             var ptPos = new StruOM.Geometry.Point3d(0, 0, tof - h);
             var fnd = new StruOM.Foundations.PointFoundation(h, d, ptPos, mat, 1e7, null);
             //Reinforcement
-            Reinforcement reinforcement = new Reinforcement();
+            StruOM.Reinforcement reinforcement = new StruOM.Reinforcement();
             if (DA.GetData(3, ref reinforcement))
             {
                 fnd.AddReinforcement(reinforcement);

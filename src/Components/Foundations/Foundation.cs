@@ -4,7 +4,6 @@ using Grasshopper.Kernel.Components;
 using Grasshopper.Kernel.Types;
 using System;
 using System.Collections.Generic;
-using Grasshopper.Kernel.UI;
 using StruOM.Loading;
 using Grasshopper.Kernel.Parameters;
 using System.Drawing;
@@ -122,6 +121,36 @@ namespace SimplexGh
             unit.RegisterInputParam(new Param_String(), "Identifier", "ID", "Identifier of the foundation.", GH_ParamAccess.item, new GH_String("LF"));
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
         }
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+            double lxBottom = 1.4, lxTop = 0.3, height = 0.4, ex = 0.0;
+            DA.GetData(0, ref lxBottom);
+            DA.GetData(1, ref lxTop);
+            DA.GetData(2, ref height);
+            DA.GetData(3, ref ex);
+            string mat = Material.C32_40;
+            DA.GetData(4, ref mat);
+            var pos = new Rhino.Geometry.Point3d(0, 0, 0);
+            DA.GetData(6, ref pos);
+            Color color = _color;
+            DA.GetData(7, ref color);
+            string id = "LF";
+            DA.GetData(8, ref id);
+
+            var center = new StruOM.Geometry.Point3d(pos.X, pos.Y, pos.Z);
+            var foundation = new StruOM.Foundations.LineFoundation(lxBottom, lxTop, height, ex, center, Materials.FromName(mat, MaterialType.Concrete));
+            //Reinforcement
+            StruOM.Reinforcement reinforcement = null;
+            if (DA.GetData(5, ref reinforcement))
+            {
+                foundation.AddReinforcement(reinforcement);
+            }
+            foundation.Color = color;
+            foundation.Id.Name = id;
+            DA.SetData(0, foundation);
+        }
     }
     public class PointFoundation : SubComponent
     {
@@ -159,6 +188,40 @@ namespace SimplexGh
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
             unit.RegisterInputParam(new Param_String(), "Identifier", "ID", "Identifier of the foundation.", GH_ParamAccess.item, new GH_String("PF"));
             unit.Inputs[unit.Inputs.Count - 1].Parameter.Optional = true;
+        }
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+            double lxBottom = 1.4, lyBottom = 1.4, lxTop = 0.3, lyTop = 0.3, height = 0.4, ex = 0.0, ey = 0.0;
+            DA.GetData(0, ref lxBottom);
+            DA.GetData(1, ref lyBottom);
+            DA.GetData(2, ref lxTop);
+            DA.GetData(3, ref lyTop);
+            DA.GetData(4, ref height);
+            DA.GetData(5, ref ex);
+            DA.GetData(6, ref ey);
+            string mat = Material.C32_40;
+            DA.GetData(7, ref mat);
+            var pos = new Rhino.Geometry.Point3d(0, 0, 0);
+            DA.GetData(9, ref pos);
+            Color color = _color;
+            DA.GetData(10, ref color);
+            string id = "PF";
+            DA.GetData(11, ref id);
+
+            var shape = new StruOM.Foundations.Rectangle(lxBottom, lyBottom, lxTop, lyTop, ex, ey);
+            var center = new StruOM.Geometry.Point3d(pos.X, pos.Y, pos.Z);
+            var foundation = new StruOM.Foundations.PointFoundation(shape, height, center, Materials.FromName(mat, MaterialType.Concrete));
+            //Reinforcement
+            StruOM.Reinforcement reinforcement = null;
+            if (DA.GetData(8, ref reinforcement))
+            {
+                foundation.AddReinforcement(reinforcement);
+            }
+            foundation.Color = color;
+            foundation.Id.Name = id;
+            DA.SetData(0, foundation);
         }
     }
 }

@@ -150,7 +150,7 @@ namespace SimplexGh
             DA.GetData(7, ref catLife);
             var life_cat = (StruOM.Settings.LifeCategory)Enum.Parse(typeof(StruOM.Settings.LifeCategory), catLife);
 
-            var val = new ConcreteSettings()
+            var val = new StruOM.Settings.Concrete.ConcreteSettings()
             {
                 CrackConvergence = crack,
                 FoundationDistribution = foundationDistribution,

@@ -102,7 +102,7 @@ namespace SimplexGh
             DA.GetData(4, ref punching);
             var soilPunching = (SoilPunching)Enum.Parse(typeof(SoilPunching), punching);
 
-            var val = new SoilSettings()
+            var val = new StruOM.Settings.Soil.SoilSettings()
             {
                 DesignApproach = da,                
                 GeotechnicalCategory = gCat,

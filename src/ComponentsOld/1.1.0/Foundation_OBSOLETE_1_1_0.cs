@@ -108,6 +108,26 @@ namespace SimplexGh
             unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_Number(), "TopOfFooting", "TopOfFooting", "The level of the top plane of the foundation [m].\n\nNote: Underground levels are considered to be negative numbers.", GH_ParamAccess.item, new GH_Number(0.0));
             unit.Inputs.Last().Parameter.Optional = true;
         }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+            double lxBottom = 1.4, lxTop = 0.3, height = 0.4, ex = 0.0, tof = 0.0;
+            DA.GetData(0, ref lxBottom);
+            DA.GetData(1, ref lxTop);
+            DA.GetData(2, ref height);
+            DA.GetData(3, ref ex);
+            string mat = StruOM.Materials.Material.C32_40;
+            DA.GetData(4, ref mat);
+            DA.GetData(6, ref tof);
+
+            var center = new StruOM.Geometry.Point3d(0, 0, tof - height);
+            var foundation = new StruOM.Foundations.LineFoundation(lxBottom, lxTop, height, ex, center, Utils.Materials.FromName(mat, StruOM.Materials.MaterialType.Concrete));
+            StruOM.Reinforcement reinforcement = null;
+            if (DA.GetData(5, ref reinforcement)) { foundation.AddReinforcement(reinforcement); }
+            DA.SetData(0, foundation);
+        }
     }
     public class PointFoundation_OBSOLETE_1_1_0 : SubComponent
     {
@@ -142,6 +162,30 @@ namespace SimplexGh
             unit.Inputs.Last().Parameter.Optional = true;
             unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_Number(), "TopOfFooting", "TopOfFooting", "The level of the top plane of the foundation [m].\n\nNote: Underground levels are considered to be negative numbers.", GH_ParamAccess.item, new GH_Number(0.0));
             unit.Inputs.Last().Parameter.Optional = true;
+        }
+
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+            double lxBottom = 1.4, lyBottom = 1.4, lxTop = 0.3, lyTop = 0.3, height = 0.4, ex = 0.0, ey = 0.0, tof = 0.0;
+            DA.GetData(0, ref lxBottom);
+            DA.GetData(1, ref lyBottom);
+            DA.GetData(2, ref lxTop);
+            DA.GetData(3, ref lyTop);
+            DA.GetData(4, ref height);
+            DA.GetData(5, ref ex);
+            DA.GetData(6, ref ey);
+            string mat = StruOM.Materials.Material.C32_40;
+            DA.GetData(7, ref mat);
+            DA.GetData(9, ref tof);
+
+            var shape = new StruOM.Foundations.Rectangle(lxBottom, lyBottom, lxTop, lyTop, ex, ey);
+            var center = new StruOM.Geometry.Point3d(0, 0, tof - height);
+            var foundation = new StruOM.Foundations.PointFoundation(shape, height, center, Utils.Materials.FromName(mat, StruOM.Materials.MaterialType.Concrete));
+            StruOM.Reinforcement reinforcement = null;
+            if (DA.GetData(8, ref reinforcement)) { foundation.AddReinforcement(reinforcement); }
+            DA.SetData(0, foundation);
         }
     }
 }

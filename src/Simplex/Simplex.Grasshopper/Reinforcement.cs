@@ -46,10 +46,10 @@ namespace SimplexGh
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            var xDirection = new List<Layer>();
+            var xDirection = new List<StruOM.Layer>();
             DA.GetDataList(0, xDirection);
 
-            var yDirection = new List<Layer>();
+            var yDirection = new List<StruOM.Layer>();
             DA.GetDataList(1, yDirection);
 
             //Default if no input
@@ -58,10 +58,10 @@ namespace SimplexGh
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Blank, "No input provided. A default reinforcement is created.\nTo see its details, connect the 'DesonstuctSimplex' component.");
                 var lay1 = FoundationSide.Bottom.ToString() + "_lay";
                 var lay2 = FoundationSide.Top.ToString() + "_lay";
-                xDirection.Add(new Layer(10, 100, 50, 50, Material.B500, FoundationSide.Bottom, lay1) { Color = _color });
-                xDirection.Add(new Layer(10, 100, 50, 50, Material.B500, FoundationSide.Top, lay2) { Color = _color });
-                yDirection.Add(new Layer(10, 100, 60, 50, Material.B500, FoundationSide.Bottom, lay1) { Color = _color });
-                yDirection.Add(new Layer(10, 100, 60, 50, Material.B500, FoundationSide.Top, lay2) { Color = _color });
+                xDirection.Add(new StruOM.Layer(10, 100, 50, 50, Material.B500, FoundationSide.Bottom, lay1) { Color = _color });
+                xDirection.Add(new StruOM.Layer(10, 100, 50, 50, Material.B500, FoundationSide.Top, lay2) { Color = _color });
+                yDirection.Add(new StruOM.Layer(10, 100, 60, 50, Material.B500, FoundationSide.Bottom, lay1) { Color = _color });
+                yDirection.Add(new StruOM.Layer(10, 100, 60, 50, Material.B500, FoundationSide.Top, lay2) { Color = _color });
             }
 
             //xDirection

@@ -71,6 +71,27 @@ namespace SimplexGh
             u.Inputs[u.Inputs.Count - 1].Parameter.Optional = true;
         }
 
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            string mtrlName = name();
+            DA.GetData(0, ref mtrlName);
+            string model = "Linear";
+            DA.GetData(1, ref model);
+            double phik = 35, ck = 0, cuk = 40, gamma = 16, gammaEff = 8, m0 = 5000;
+            DA.GetData(2, ref phik);
+            DA.GetData(3, ref ck);
+            DA.GetData(4, ref cuk);
+            DA.GetData(5, ref gamma);
+            DA.GetData(6, ref gammaEff);
+            DA.GetData(7, ref m0);
+
+            var material = StruOM.Materials.Material.SoilCombined(mtrlName, model, phik, ck, cuk, gamma, gammaEff, m0);
+            DA.SetData(0, material);
+        }
+
     }
 
 }

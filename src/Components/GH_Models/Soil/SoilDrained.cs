@@ -64,6 +64,26 @@ namespace SimplexGh
             u.Inputs[u.Inputs.Count - 1].Parameter.Optional = true;
         }
 
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            string mtrlName = name();
+            DA.GetData(0, ref mtrlName);
+            string model = "Linear";
+            DA.GetData(1, ref model);
+            double phik = 35, ck = 0, gamma = 18, gammaEff = 10, m0 = 20000;
+            DA.GetData(2, ref phik);
+            DA.GetData(3, ref ck);
+            DA.GetData(4, ref gamma);
+            DA.GetData(5, ref gammaEff);
+            DA.GetData(6, ref m0);
+
+            var material = StruOM.Materials.Material.SoilDrained(mtrlName, model, phik, ck, gamma, gammaEff, m0);
+            DA.SetData(0, material);
+        }
+
     }
 
 }

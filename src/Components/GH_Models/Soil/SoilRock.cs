@@ -57,6 +57,25 @@ namespace SimplexGh
             u.Inputs[u.Inputs.Count - 1].Parameter.Optional = true;
         }
 
+        public override void SolveInstance(IGH_DataAccess DA, out string msg, out GH_RuntimeMessageLevel level)
+        {
+            msg = "";
+            level = GH_RuntimeMessageLevel.Blank;
+
+            string mtrlName = name();
+            DA.GetData(0, ref mtrlName);
+            string model = "Linear";
+            DA.GetData(1, ref model);
+            double rk = 500, gamma = 20, gammaEff = 10, m0 = 50000;
+            DA.GetData(2, ref rk);
+            DA.GetData(3, ref gamma);
+            DA.GetData(4, ref gammaEff);
+            DA.GetData(5, ref m0);
+
+            var material = StruOM.Materials.Material.SoilRock(mtrlName, model, rk, gamma, gammaEff, m0);
+            DA.SetData(0, material);
+        }
+
     }
 
 }

@@ -2,7 +2,7 @@ using Grasshopper.Kernel;
 using Rhino.Geometry;
 using System;
 using System.Drawing;
-using SimplexGh.UI.Rendering;
+using SimplexGh.UIWidgets;
 
 namespace SimplexGh
 {

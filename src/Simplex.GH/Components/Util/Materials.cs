@@ -32,7 +32,7 @@ namespace SimplexGh.Utils
         case MaterialType.Concrete:
           material = concreteMaterials.FirstOrDefault(x => x.Name == name);
           break;
-        case MaterialType.Reinforcement:
+        case MaterialType.SteelBars:
           material = reinforcementMaterials.FirstOrDefault(x => x.Name == name);
           break;
         default:

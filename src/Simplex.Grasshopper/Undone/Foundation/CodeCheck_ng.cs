@@ -39,7 +39,7 @@ namespace SimplexGh
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            Project proj = null;
+            Ng.Frontend.Foundation.Project proj = null;
             DA.GetData(0, ref proj);
 
             var res = Engine.RunFoundationCodeCheck(proj.Data, Authentication.AccessToken, false, false);

@@ -13,7 +13,7 @@ namespace SimplexGh
 {
     public class Layer : GH_Component
     {
-        private static string _zone = FoundationSide.top.ToString();
+        private static string _zone = FoundationSide.Top.ToString();
         private static Color _color = Color.FromArgb(0, 101, 168);
         public override GH_Exposure Exposure => GH_Exposure.secondary;
         protected override Bitmap Icon => Properties.Resources.layer;
@@ -32,7 +32,7 @@ namespace SimplexGh
             pManager[pManager.ParamCount - 1].Optional = true;
             pManager.AddIntegerParameter("SideCover", "SideCov", "Side cover [mm]. Cover in the plane of the reinforcement layer.", GH_ParamAccess.item, 50);
             pManager[pManager.ParamCount - 1].Optional = true;
-            pManager.AddTextParameter("Zone", "Zone", $"Definition zone of the reinforcement layer.{FoundationSide.top.ToString()} or {FoundationSide.bottom.ToString()} side of the foundation.\nConnect 'ValueList' to get the options.", GH_ParamAccess.item, _zone);
+            pManager.AddTextParameter("Zone", "Zone", $"Definition zone of the reinforcement layer.{FoundationSide.Top.ToString()} or {FoundationSide.Bottom.ToString()} side of the foundation.\nConnect 'ValueList' to get the options.", GH_ParamAccess.item, _zone);
             pManager[pManager.ParamCount - 1].Optional = true;
             pManager.AddTextParameter("Material", "Mat", "Material of the rebar.\nConnect 'ValueList' to get the options.", GH_ParamAccess.item, Material.B500);
             pManager[pManager.ParamCount - 1].Optional = true;
@@ -53,13 +53,13 @@ namespace SimplexGh
             DA.GetData(2, ref cc);
             int sc = 50;
             DA.GetData(3, ref sc);
-            string zone = FoundationSide.top.ToString();
+            string zone = FoundationSide.Top.ToString();
             DA.GetData(4, ref zone);
             string mat = Material.B500;
             DA.GetData(5, ref mat);
             Color color = _color;
             DA.GetData(6, ref color);
-            var reinf_mat = Materials.FromName(mat);
+            var reinf_mat = Materials.FromName(mat, MaterialType.SteelBars);
             var z = (FoundationSide)Enum.Parse(typeof(FoundationSide), zone);
             var layer = new StruOM.Layer(d, s, cc, sc, reinf_mat, z, "layer") { Color = color };
             ((IdElement)layer).Id = new Id { Name = $"{zone}_lay" };
@@ -69,7 +69,7 @@ namespace SimplexGh
         protected override void BeforeSolveInstance()
         {
             //Zone
-            ValueList.UpdateValueLists(this, 4, new List<string> { FoundationSide.top.ToString(), FoundationSide.bottom.ToString() });
+            ValueList.UpdateValueLists(this, 4, new List<string> { FoundationSide.Top.ToString(), FoundationSide.Bottom.ToString() });
             //Material
             ValueList.UpdateValueLists(this, 5, Materials.reinforcementMaterialNames);
             //Diameter

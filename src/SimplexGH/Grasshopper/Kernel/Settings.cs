@@ -65,7 +65,7 @@ namespace SimplexGh
             Concrete.ConcreteSettings concSettings = new();
             DA.GetData(3, ref concSettings);
 
-            Soil.SoilSettings soilSettings = new();
+            StruOM.Settings.Soil.SoilSettings soilSettings = new();
             DA.GetData(4, ref soilSettings);
 
             CodeSettings codeSettings = new CodeSettings()

@@ -14,9 +14,9 @@ namespace SimplexGh
     public class SoilSettings : GH_SwitcherComponent
     {
         #region static props
-        private static string _approach => Soil.DesignApproach.Approach3.ToString();
-        private static string _geoCat => Soil.GeotechnicalCategory.Category2.ToString();
-        private static string _punching => Soil.SoilPunching.Type14.ToString();
+        private static string _approach => StruOM.Settings.Soil.DesignApproach.Approach3.ToString();
+        private static string _geoCat => StruOM.Settings.Soil.GeotechnicalCategory.Category2.ToString();
+        private static string _punching => StruOM.Settings.Soil.SoilPunching.Type14.ToString();
         #endregion
 
         public override Guid ComponentGuid => new("{5F4B7EF2-65C2-44E2-B638-489EEE033B44}");
@@ -60,15 +60,15 @@ namespace SimplexGh
             // set input parameters.
             eu1.RegisterInputParam(new Param_String(), "DesignApproach", "DesAppr", "Design approach (EN1997-1 2.4.7.3.4).\nConnect ValueList to get the options.", GH_ParamAccess.item, new GH_String(_approach));
             eu1.Inputs[eu1.Inputs.Count - 1].Parameter.Optional = true;
-            eu1.Inputs[eu1.Inputs.Count - 1].EnumInput = Enum.GetNames(typeof(Soil.DesignApproach)).Skip(1).ToList();
+            eu1.Inputs[eu1.Inputs.Count - 1].EnumInput = Enum.GetNames(typeof(StruOM.Settings.Soil.DesignApproach)).Skip(1).ToList();
             eu1.RegisterInputParam(new Param_String(), "GeotechnicalCategory", "GeoCat", "Geotechnical category (EN1997-1 2.1.(10)).\nConnect ValueList to get the options.", GH_ParamAccess.item, new GH_String(_geoCat));
             eu1.Inputs[eu1.Inputs.Count - 1].Parameter.Optional = true;
-            eu1.Inputs[eu1.Inputs.Count - 1].EnumInput = Enum.GetNames(typeof(Soil.GeotechnicalCategory)).Skip(1).ToList();
+            eu1.Inputs[eu1.Inputs.Count - 1].EnumInput = Enum.GetNames(typeof(StruOM.Settings.Soil.GeotechnicalCategory)).Skip(1).ToList();
             eu1.RegisterInputParam(new Param_Boolean(), "CheckSettlement", "CheckSettl", "If true, the settlement check is considered.", GH_ParamAccess.item, new GH_Boolean(true));
             eu1.RegisterInputParam(new Param_Number(), "AbsoluteSettlement", "AbsSttl", "Settlement for the foundation. The settlement is calculated on basic of 1:2 method.", GH_ParamAccess.item, new GH_Number(20));
             eu1.RegisterInputParam(new Param_String(), "SoilPunching", "Punching", "The stress distribution for soil punching to a deeper weak clay layer.\nConnect ValueList to get the options.", GH_ParamAccess.item, new GH_String(_punching));
             eu1.Inputs[eu1.Inputs.Count - 1].Parameter.Optional = true;
-            eu1.Inputs[eu1.Inputs.Count - 1].EnumInput = Enum.GetNames(typeof(Soil.SoilPunching)).Skip(1).ToList();
+            eu1.Inputs[eu1.Inputs.Count - 1].EnumInput = Enum.GetNames(typeof(StruOM.Settings.Soil.SoilPunching)).Skip(1).ToList();
             eu1.RegisterInputParam(new Param_Boolean(), "DepthFactor", "DepthFact", "If true, the depth factor is considered in the calculation G1 Sweden NA and [G2 1997-3 B2 and B4].", GH_ParamAccess.item, new GH_Boolean(true));
             eu1.RegisterInputParam(new Param_Boolean(), "NoWaterInterface", "NoWater", "If true, it is NOT possible for water to reach the interface. [G1] 1997-1 (6.5) [G2] 1997-3 5.6.4.(10)", GH_ParamAccess.item, new GH_Boolean(false));
 
@@ -90,13 +90,13 @@ namespace SimplexGh
         protected override void SolveInstance(IGH_DataAccess DA, EvaluationUnit unit)
         {
             // Get inputs.
-            string desApprStr = Soil.DesignApproach.Approach3.ToString();
+            string desApprStr = StruOM.Settings.Soil.DesignApproach.Approach3.ToString();
             DA.GetData(0, ref desApprStr);
-            var desAppr = (Soil.DesignApproach)Enum.Parse(typeof(Soil.DesignApproach), desApprStr);
+            var desAppr = (StruOM.Settings.Soil.DesignApproach)Enum.Parse(typeof(StruOM.Settings.Soil.DesignApproach), desApprStr);
 
-            string geoCatStr = Soil.GeotechnicalCategory.Category3.ToString();
+            string geoCatStr = StruOM.Settings.Soil.GeotechnicalCategory.Category3.ToString();
             DA.GetData(1, ref geoCatStr);
-            var geoCat = (Soil.GeotechnicalCategory)Enum.Parse(typeof(Soil.GeotechnicalCategory), geoCatStr);
+            var geoCat = (StruOM.Settings.Soil.GeotechnicalCategory)Enum.Parse(typeof(StruOM.Settings.Soil.GeotechnicalCategory), geoCatStr);
 
             bool checkSettlement = true;
             DA.GetData(2, ref checkSettlement);
@@ -104,9 +104,9 @@ namespace SimplexGh
             double absSett = 20; //mm
             DA.GetData(3, ref absSett);
 
-            string punchStr = Soil.SoilPunching.Type14.ToString();
+            string punchStr = StruOM.Settings.Soil.SoilPunching.Type14.ToString();
             DA.GetData(4, ref punchStr);
-            var punching = (Soil.SoilPunching)Enum.Parse(typeof(Soil.SoilPunching), punchStr);
+            var punching = (StruOM.Settings.Soil.SoilPunching)Enum.Parse(typeof(StruOM.Settings.Soil.SoilPunching), punchStr);
 
             bool includeDepthFactor = true;
             DA.GetData(5, ref includeDepthFactor);
@@ -114,7 +114,7 @@ namespace SimplexGh
             bool noWaterInterface = false;
             DA.GetData(6, ref noWaterInterface);
 
-            Soil.SoilSettings soilSettings = new()
+            StruOM.Settings.Soil.SoilSettings soilSettings = new()
             {
                 DesignApproach = desAppr,
                 GeotechnicalCategory = geoCat,

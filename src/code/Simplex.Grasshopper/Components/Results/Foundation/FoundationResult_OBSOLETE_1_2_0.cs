@@ -182,13 +182,13 @@ namespace SimplexGh
             List<ControlData> maxConcreteStress_StressControls = new List<ControlData>() { maxConcreteStress_StressControlX, maxConcreteStress_StressControlY };
 
             //lbd_top
-            ControlData lbd_topControlX = Simplex.Engine.Engine.GetControlData(project, concreteWidthGuid, ControlTypeConcrete.lbd_bars_tens);
-            ControlData lbd_topControly = Simplex.Engine.Engine.GetControlData(project, concreteLengthGuid, ControlTypeConcrete.lbd_bars_tens);
+            ControlData lbd_topControlX = Simplex.Engine.Engine.GetControlData(project, concreteWidthGuid, ControlTypeConcrete.ControlTypeConcreteLbdTop);
+            ControlData lbd_topControly = Simplex.Engine.Engine.GetControlData(project, concreteLengthGuid, ControlTypeConcrete.ControlTypeConcreteLbdTop);
             List<ControlData> lbd_topControls = new List<ControlData>() { lbd_topControlX, lbd_topControly };
 
             //lbd_bottom
-            ControlData lbd_bottomControlX = Simplex.Engine.Engine.GetControlData(project, concreteWidthGuid, ControlTypeConcrete.lbd_bars_comp);
-            ControlData lbd_bottomControlY = Simplex.Engine.Engine.GetControlData(project, concreteLengthGuid, ControlTypeConcrete.lbd_bars_comp);
+            ControlData lbd_bottomControlX = Simplex.Engine.Engine.GetControlData(project, concreteWidthGuid, ControlTypeConcrete.ControlTypeConcreteLbdBottom);
+            ControlData lbd_bottomControlY = Simplex.Engine.Engine.GetControlData(project, concreteLengthGuid, ControlTypeConcrete.ControlTypeConcreteLbdBottom);
             List<ControlData> lbd_bottomControls = new List<ControlData>() { lbd_bottomControlX, lbd_bottomControlY };
 
             //direction

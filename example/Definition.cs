@@ -36,9 +36,11 @@ namespace Example
             LayerX = Add(Doc, new Layer());
             Set(LayerX, "Diameter", 12);
             Set(LayerX, "Spacing", 150);
+            Set(LayerX, "Zone", "Bottom");
             LayerY = Add(Doc, new Layer());
             Set(LayerY, "Diameter", 12);
             Set(LayerY, "Spacing", 150);
+            Set(LayerY, "Zone", "Bottom");
             Reinforcement = Add(Doc, new SimplexGh.Reinforcement());
             Connect(Reinforcement, "XDirection", LayerX);
             Connect(Reinforcement, "YDirection", LayerY);

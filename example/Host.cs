@@ -1,13 +1,22 @@
 // The host's part, as Grasshopper does it for the plug-in: place components on a document, wire them, set
 // input values, solve, and read outputs and runtime messages. Used by the example program and the tests.
+using Auth0.OidcClient;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Types;
+using SimplexGh;
 using System.Windows.Forms;
 
 namespace Example
 {
     public static class Host
     {
+        /// <summary>Signs in the way Authentication.Login does, minus its WPF message box.</summary>
+        public static void SignIn()
+        {
+            var auth = Authentication.PribedexAuth;
+            Authentication.client = new Auth0Client(new Auth0ClientOptions { Domain = auth.Domain, ClientId = auth.ClientId });
+            Authentication.loginResult = Authentication.client.LoginAsync(new Dictionary<string, string> { { "audience", auth.Audience } }).Result;
+        }
+
         /// <summary>Places a component (or free parameter) on the document, as a user drops it on the canvas.</summary>
         public static T Add<T>(GH_Document doc, T obj) where T : IGH_DocumentObject
         {
@@ -41,7 +50,11 @@ namespace Example
             return comp.Params.Output[output].VolatileData.AllData(false).Select(g => g?.ScriptVariable()).ToList();
         }
 
+        public static List<object> Out(GH_Component comp, string output) => Out(comp, comp.Params.IndexOfOutputParam(output));
+
         public static object Out1(GH_Component comp, int output) => Out(comp, output).FirstOrDefault();
+
+        public static object Out1(GH_Component comp, string output) => Out(comp, output).FirstOrDefault();
 
         /// <summary>Warnings and errors of the last solution.</summary>
         public static List<string> Messages(GH_ActiveObject obj)

@@ -1,5 +1,4 @@
 // The example host: loads the plug-in and solves one typical definition, as Grasshopper does.
-using Auth0.OidcClient;
 using Grasshopper;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
@@ -22,8 +21,7 @@ namespace Example
                 Console.WriteLine($"Menu {menu.Text}: " + string.Join(", ", menu.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Select(i => i.Text)));
 
             // Sign in as Authentication.Login does, minus its WPF message box.
-            Authentication.client = new Auth0Client(new Auth0ClientOptions { Domain = Authentication.PribedexAuth.Domain, ClientId = Authentication.PribedexAuth.ClientId });
-            Authentication.loginResult = Authentication.client.LoginAsync(new Dictionary<string, string> { { "audience", Authentication.PribedexAuth.Audience } }).Result;
+            Host.SignIn();
             Console.WriteLine($"Signed in: {!Authentication.loginResult.IsError}");
 
             var definition = new Definition(Path.Combine(Path.GetTempPath(), "SimplexGhExample.json"));

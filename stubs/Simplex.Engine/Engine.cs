@@ -233,8 +233,8 @@ namespace Simplex.Engine
                 return "MSG_too_small_step_size";
             }
             List<Comb> combs = ReadCombinations(work);
-            var sizes = from b in widths from l in lengths from h in heights where b > 0 && h > 0 select (B: b, L: l == 0 ? b : l, H: h);
-            foreach (var size in sizes.Where(x => x.L > 0).OrderBy(x => x.B * x.L * x.H))
+            var sizes = from b in widths from l in lengths from h in heights select (B: b, L: l == 0 ? b : l, H: h);
+            foreach (var size in sizes.Where(x => x.B > 0 && x.L > 0 && x.H > 0).OrderBy(x => x.B * x.L * x.H))
             {
                 (f.B, f.L, f.H) = size;
                 Ng.Output.Data output = Compute(f, combs);

@@ -32,11 +32,13 @@
 // - Every check runs for every combination; Settlement only for "Sls*" ones. A utilisation with nothing to
 //   resist a positive action is infinite.
 // - A circular point foundation is refused with an Error entry (it has no column size to check).
-// - B' in the bearing formulas is the smaller effective side; q0 is the weight of the strata between the final
+// - Input it cannot check (no foundation, a size <= 0, no combination, no soil, a strength not in a material
+//   name) gives one Error entry "Code check: ..." and no results. The trailing bool arguments are not used.
+// - B' in the bearing formulas is the smaller effective side; phi = 0 takes Nc = pi + 2, sc = 1 + 0.2 B'/L'; q0 is the weight of the strata between the final
 //   ground level and the base (gamma_eff below ground water); the first stratum reaches up to the ground.
 // - A line foundation spreads 1:2 only across the wall (L + z becomes L) and checks only its x bars.
 // - Punching uses d and rho averaged over the bottom groups (all groups when none is at the bottom).
-// - CompressionStress goes into each Rc summary; the punching and Unreinforced controls into the foundation
+// - One Rc summary per bar direction present; CompressionStress goes into each; the punching and Unreinforced controls into the foundation
 //   summary (where FoundationResults reads them).
 // - Auto-design: a step <= 0, more than 1e6 size candidates or 1e4 spacings: "MSG_too_small_step_size". Rebars
 //   are designed group by group against that group's moment, shear and anchorage; the cover is the request's

@@ -31,8 +31,8 @@ namespace Example
                 Console.WriteLine($"== {comp.Name} ({comp.GetType().Name})");
                 for (int i = 0; i < comp.Params.Output.Count; i++)
                     Console.WriteLine($"  {comp.Params.Output[i].Name}: " + string.Join(" | ", Host.Out(comp, i).Select(Show)));
-                foreach (var message in Host.Messages(comp))
-                    Console.WriteLine("  " + message);
+                foreach (var message in Host.Messages(comp).Concat(comp.RuntimeMessages(GH_RuntimeMessageLevel.Remark).Select(m => "Remark: " + m)))
+                    Console.WriteLine("  " + message.Replace("\n", " "));
             }
 
             // Preview and bake, as the Rhino viewport and the Bake command do.

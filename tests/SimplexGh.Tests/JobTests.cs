@@ -234,9 +234,13 @@ namespace SimplexGh.Tests
         {
             double Bearing(Definition d) => ((StruOM.Project)Out1(d.CodeCheck, 0)).frontEndProject.Data.Output.Foundation[0].Controls
                 .Where(c => c.FoundationType?.Type == Ng.Result.Control.CtrlTypeFoundation.CtrlTypeBearing && c.LcName == "ULS1").Single().Utilization;
-            var light = SolveDefinition();
-            Assert.Empty(Messages(light.CodeCheck));
-            Assert.Equal("Code check: 2 load combinations.", Out1(light.CodeCheck, "Log"));
+            var light = SolveDefinition(d => Connect(Add(d.Doc, new _codeCheck_ng()), "Project", d.Read));
+            var fromJson = light.Doc.Objects.OfType<_codeCheck_ng>().Single();
+            foreach (var check in new GH_Component[] { light.CodeCheck, fromJson })
+            {
+                Assert.Empty(Messages(check));
+                Assert.Equal("Code check: 2 load combinations.", Out1(check, "Log"));
+            }
             var heavy = SolveDefinition(d => Set(d.Uls, "N", -900.0));
             Assert.True(Bearing(heavy) > Bearing(light) * 1.3);
         }
@@ -244,11 +248,22 @@ namespace SimplexGh.Tests
         [Fact]
         public void Design_SizeAndReinforcement()
         {
-            var size = SolveDefinition();
-            Assert.Empty(Messages(size.Design));
-            var lx = (double)Out1(size.Design, "Lx");
-            Assert.InRange(lx, 0.5, 3.0);
-            Assert.Equal(lx * (double)Out1(size.Design, "Ly") * (double)Out1(size.Design, "Height"), (double)Out1(size.Design, "Volume"), 6);
+            var size = SolveDefinition(d =>
+            {
+                Connect(Add(d.Doc, new Design_OBSOLETE_1_1_0()), "Project", d.Project);
+                var fromJson = Add(d.Doc, new _design_ng());
+                Connect(fromJson, "Project", d.Read);
+                Set(fromJson, "Lx", new Rhino.Geometry.Interval(0.5, 3));
+                Set(fromJson, "Ly", new Rhino.Geometry.Interval(0.5, 3));
+                Set(fromJson, "LimitUtilisation", 1.0);
+            });
+            foreach (var design in new GH_Component[] { size.Design, size.Doc.Objects.OfType<Design_OBSOLETE_1_1_0>().Single(), size.Doc.Objects.OfType<_design_ng>().Single() })
+            {
+                Assert.Empty(Messages(design));
+                var lx = (double)Out1(design, 2);
+                Assert.InRange(lx, 0.5, 3.0);
+                Assert.Equal(lx * (double)Out1(design, 3) * (double)Out1(design, 4), (double)Out1(design, 5), 6);
+            }
 
             var reinf = SolveDefinition(d => { Set(d.Design, "DesignFoundationSize", false); Set(d.Design, "DesignReinforcement", true); });
             Assert.Empty(reinf.Design.RuntimeMessages(GH_RuntimeMessageLevel.Error));
@@ -260,12 +275,14 @@ namespace SimplexGh.Tests
         [Fact]
         public void FoundationResults_ListTheControls()
         {
-            var definition = SolveDefinition();
-            Assert.Empty(Messages(definition.Results));
-            var max = (string)Out1(definition.Results, "MaxUtilization");
-            Assert.Contains("utilization", max);
-            Assert.Equal(2, Out(definition.Results, "Bearing").Count);
-            Assert.NotEmpty(Out(definition.Results, "Moment+"));
+            var definition = SolveDefinition(d => Connect(Add(d.Doc, new FoundationResult_OBSOLETE_1_2_0()), "Project", d.CodeCheck));
+            foreach (var results in new GH_Component[] { definition.Results, definition.Doc.Objects.OfType<FoundationResult_OBSOLETE_1_2_0>().Single() })
+            {
+                Assert.Empty(Messages(results));
+                Assert.Contains("utilization", (string)Out1(results, "MaxUtilization"));
+                Assert.Equal(2, Out(results, "Bearing").Count);
+                Assert.NotEmpty(Out(results, "Moment+"));
+            }
         }
 
         [Fact]

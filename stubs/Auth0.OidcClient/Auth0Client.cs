@@ -23,9 +23,9 @@ namespace Auth0.OidcClient
         {
         }
 
-        /// <summary>A successful login with a fresh access token, valid for one hour.</summary>
+        /// <summary>A successful login with a fresh access token.</summary>
         public Task<LoginResult> LoginAsync(object extraParameters = null) =>
-            Task.FromResult<LoginResult>(new SignedIn(NewToken(), DateTimeOffset.Now.AddHours(1)));
+            Task.FromResult<LoginResult>(new SignedIn(NewToken()));
 
         public Task<BrowserResultType> LogoutAsync() => Task.FromResult(BrowserResultType.Success);
 
@@ -38,20 +38,17 @@ namespace Auth0.OidcClient
             return Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }
 
-        /// <summary>A successful LoginResult: the package's setters are internal, so its virtual getters are overridden.</summary>
+        /// <summary>A successful LoginResult: the package's setters are internal, so its virtual getter is overridden.</summary>
         private sealed class SignedIn : LoginResult
         {
             private readonly string _accessToken;
-            private readonly DateTimeOffset _expiration;
 
-            public SignedIn(string accessToken, DateTimeOffset expiration)
+            public SignedIn(string accessToken)
             {
                 _accessToken = accessToken;
-                _expiration = expiration;
             }
 
             public override string AccessToken => _accessToken;
-            public override DateTimeOffset AccessTokenExpiration => _expiration;
         }
     }
 }

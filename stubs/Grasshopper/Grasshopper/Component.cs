@@ -41,17 +41,14 @@ namespace Grasshopper.Kernel
         public List<IGH_Param> Input { get; } = new List<IGH_Param>();
         public List<IGH_Param> Output { get; } = new List<IGH_Param>();
 
-        public bool RegisterInputParam(IGH_Param p) => RegisterInputParam(p, Input.Count);
-        public bool RegisterOutputParam(IGH_Param p) => RegisterOutputParam(p, Output.Count);
+        public bool RegisterInputParam(IGH_Param p) => Register(Input, p);
+        public bool RegisterOutputParam(IGH_Param p) => Register(Output, p);
 
-        public bool RegisterInputParam(IGH_Param p, int index) => Register(Input, p, index);
-        public bool RegisterOutputParam(IGH_Param p, int index) => Register(Output, p, index);
-
-        private bool Register(List<IGH_Param> list, IGH_Param p, int index)
+        private bool Register(List<IGH_Param> list, IGH_Param p)
         {
             if (p == null || Input.Contains(p) || Output.Contains(p))
                 return false;
-            list.Insert(index, p);
+            list.Add(p);
             Adopt();
             return true;
         }
@@ -198,11 +195,8 @@ namespace Grasshopper.Kernel
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default) => Add(new Param_String(), name, nickname, description, access, @default);
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access) => AddParameter(new Param_Number(), name, nickname, description, access);
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double @default) => Add(new Param_Number(), name, nickname, description, access, @default);
-            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access) => AddParameter(new Param_Integer(), name, nickname, description, access);
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int @default) => Add(new Param_Integer(), name, nickname, description, access, @default);
-            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access) => AddParameter(new Param_Boolean(), name, nickname, description, access);
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool @default) => Add(new Param_Boolean(), name, nickname, description, access, @default);
-            public int AddColourParameter(string name, string nickname, string description, GH_ParamAccess access) => AddParameter(new Param_Colour(), name, nickname, description, access);
             public int AddColourParameter(string name, string nickname, string description, GH_ParamAccess access, Color @default) => Add(new Param_Colour(), name, nickname, description, access, @default);
             public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => AddParameter(new Param_GenericObject(), name, nickname, description, access);
         }
@@ -217,8 +211,6 @@ namespace Grasshopper.Kernel
                 m_owner = owner;
             }
 
-            public int ParamCount => m_owner.Params.Output.Count;
-
             public int AddParameter(IGH_Param p, string name, string nickname, string description, GH_ParamAccess access)
             {
                 p.Name = name;
@@ -226,7 +218,7 @@ namespace Grasshopper.Kernel
                 p.Description = description;
                 p.Access = access;
                 m_owner.Params.RegisterOutputParam(p);
-                return ParamCount - 1;
+                return m_owner.Params.Output.Count - 1;
             }
 
             public void RegisterParam(IGH_Param p, string name, string nickname, string description) => AddParameter(p, name, nickname, description, GH_ParamAccess.item);

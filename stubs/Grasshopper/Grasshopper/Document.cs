@@ -6,7 +6,7 @@ namespace Grasshopper.Kernel
     /// A Grasshopper document: its objects (components and free parameters) and their solution.
     /// A solution solves the expired objects in wiring order, sources first.
     /// </summary>
-    public class GH_Document : IDisposable
+    public class GH_Document
     {
         private const int MaxPasses = 10;
         private readonly List<IGH_DocumentObject> m_objects = new List<IGH_DocumentObject>();
@@ -15,9 +15,6 @@ namespace Grasshopper.Kernel
 
         /// <summary>Path of the saved file; null while unsaved.</summary>
         public string FilePath { get; set; }
-
-        /// <summary>A disabled document does not solve.</summary>
-        public bool Enabled { get; set; } = true;
 
         public GH_SolutionState SolutionState { get; private set; }
 
@@ -30,7 +27,6 @@ namespace Grasshopper.Kernel
             docObject.m_document = this;
             if (obj is GH_ActiveObject active)
                 active.m_expired = true;
-            docObject.AddedToDocument(this);
             if (update)
                 NewSolution(false);
             return true;
@@ -64,7 +60,7 @@ namespace Grasshopper.Kernel
             if (expireAllObjects)
                 foreach (var active in m_objects.OfType<GH_ActiveObject>())
                     active.m_expired = true;
-            if (!Enabled || SolutionState == GH_SolutionState.Solving)
+            if (SolutionState == GH_SolutionState.Solving)
                 return;
             SolutionState = GH_SolutionState.Solving;
             try
@@ -130,15 +126,5 @@ namespace Grasshopper.Kernel
 
         private static IEnumerable<IGH_Param> Outputs(GH_ActiveObject active) =>
             active is GH_Component c ? c.Params.Output : active is IGH_Param p ? new[] { p } : Enumerable.Empty<IGH_Param>();
-
-        /// <summary>Unloads the document: each object gets DocumentContextChanged(Unloaded) and leaves it.</summary>
-        public void Dispose()
-        {
-            foreach (var obj in m_objects.OfType<GH_DocumentObject>().ToList())
-            {
-                obj.DocumentContextChanged(this, GH_DocumentContext.Unloaded);
-                RemoveObject(obj, false);
-            }
-        }
     }
 }

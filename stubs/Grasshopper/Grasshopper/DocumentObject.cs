@@ -6,26 +6,20 @@ namespace Grasshopper.Kernel
 {
     public interface IGH_DocumentObject
     {
-        Guid InstanceGuid { get; }
         string Name { get; set; }
         string NickName { get; set; }
         string Description { get; set; }
-        GH_Document OnPingDocument();
-        event ObjectChangedEventHandler ObjectChanged;
-        bool AppendMenuItems(ToolStripDropDown menu);
 
         delegate void ObjectChangedEventHandler(IGH_DocumentObject sender, GH_ObjectChangedEventArgs e);
     }
 
     public class GH_ObjectChangedEventArgs : EventArgs
     {
-        public GH_ObjectChangedEventArgs(IGH_DocumentObject sender, GH_ObjectEventType type)
+        public GH_ObjectChangedEventArgs(GH_ObjectEventType type)
         {
-            Sender = sender;
             Type = type;
         }
 
-        public IGH_DocumentObject Sender { get; }
         public GH_ObjectEventType Type { get; }
     }
 
@@ -41,31 +35,24 @@ namespace Grasshopper.Kernel
             NickName = nickname;
             Description = description;
             Category = category;
-            SubCategory = subCategory;
         }
 
-        public Guid InstanceGuid { get; } = Guid.NewGuid();
         public string Name { get; set; }
         public string NickName { get; set; }
         public string Description { get; set; }
-        public string Category { get; set; }
-        public string SubCategory { get; set; }
+        public string Category { get; }
 
         public virtual GH_Exposure Exposure => GH_Exposure.primary;
         protected virtual Bitmap Icon => null;
-        /// <summary>The icon, for the host.</summary>
-        public Bitmap Icon_24x24 => Icon;
 
         public event IGH_DocumentObject.ObjectChangedEventHandler ObjectChanged;
 
         /// <summary>The document this object (or the component owning this parameter) is in, else null.</summary>
         public GH_Document OnPingDocument() => m_owner != null ? m_owner.OnPingDocument() : m_document;
 
-        public void OnObjectChanged(GH_ObjectEventType type) => ObjectChanged?.Invoke(this, new GH_ObjectChangedEventArgs(this, type));
+        public void OnObjectChanged(GH_ObjectEventType type) => ObjectChanged?.Invoke(this, new GH_ObjectChangedEventArgs(type));
 
-        public virtual void CreateAttributes() { }
         public virtual void ExpirePreview(bool redraw) { }
-        public virtual void AddedToDocument(GH_Document document) { }
         public virtual void RemovedFromDocument(GH_Document document) { }
         public virtual void DocumentContextChanged(GH_Document document, GH_DocumentContext context) { }
 
@@ -135,11 +122,6 @@ namespace Grasshopper.Kernel
 
         public IList<string> RuntimeMessages(GH_RuntimeMessageLevel level) =>
             m_messages.TryGetValue(level, out var list) ? list.ToList() : new List<string>();
-
-        /// <summary>The worst level among the messages: Error, Warning, Remark, else Blank.</summary>
-        public GH_RuntimeMessageLevel RuntimeMessageLevel =>
-            new[] { GH_RuntimeMessageLevel.Error, GH_RuntimeMessageLevel.Warning, GH_RuntimeMessageLevel.Remark }
-                .FirstOrDefault(l => m_messages.TryGetValue(l, out var list) && list.Count > 0);
 
         public void ClearRuntimeMessages() => m_messages.Clear();
 

@@ -17,14 +17,11 @@ namespace Grasshopper
         /// <summary>The editor window (a WinForms Form with a menu strip), made on first use.</summary>
         public static GH_DocumentEditor DocumentEditor => s_editor ??= new GH_DocumentEditor();
 
-        public static GH_Canvas ActiveCanvas { get; private set; }
-
         public static event GH_Canvas.CanvasCreatedEventHandler CanvasCreated;
 
-        /// <summary>Stand-in only: the host calls it when its canvas exists; it becomes ActiveCanvas and CanvasCreated is raised.</summary>
+        /// <summary>Stand-in only: the host calls it when its canvas exists; CanvasCreated is raised.</summary>
         public static void RaiseCanvasCreated(GH_Canvas canvas)
         {
-            ActiveCanvas = canvas;
             CanvasCreated?.Invoke(canvas);
         }
     }

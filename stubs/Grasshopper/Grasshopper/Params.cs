@@ -11,8 +11,6 @@ namespace Grasshopper.Kernel
     {
         IEnumerable<IGH_Goo> AllData(bool skipNulls);
         int DataCount { get; }
-        bool IsEmpty { get; }
-        void Clear();
     }
 
     public class GH_Structure<T> : IGH_Structure where T : IGH_Goo
@@ -22,7 +20,6 @@ namespace Grasshopper.Kernel
         public void Append(T item) => m_items.Add(item);
         public void Clear() => m_items.Clear();
         public int DataCount => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
         public List<T> FlattenData() => new List<T>(m_items);
         public IEnumerable<IGH_Goo> AllData(bool skipNulls) => m_items.Where(x => !skipNulls || x != null).Cast<IGH_Goo>();
     }

@@ -7,9 +7,7 @@ namespace Grasshopper.Kernel.Special
     public enum GH_ValueListMode
     {
         CheckList,
-        DropDown,
-        Sequence,
-        Cycle
+        DropDown
     }
 
     /// <summary>One entry of a value list: a name shown to the user and the expression of its value.</summary>
@@ -21,8 +19,8 @@ namespace Grasshopper.Kernel.Special
             Expression = expression;
         }
 
-        public string Name { get; set; }
-        public string Expression { get; set; }
+        public string Name { get; }
+        public string Expression { get; }
         public bool Selected { get; set; }
 
         /// <summary>The value of the expression: "\"text\"" is text, true/false a boolean, a number a number; else null.</summary>

@@ -7,7 +7,7 @@ using System.Linq;
 namespace Rhino.Geometry
 {
     /// <summary>A curve with the domain [0, length].</summary>
-    public abstract class Curve : GeometryBase
+    public abstract class Curve
     {
         /// <summary>Relative tolerance of the divisions: 1.4 / 0.1 = 13.999... still counts as 14 segments.</summary>
         private const double DivisionTolerance = 1e-9;
@@ -190,40 +190,29 @@ namespace Rhino.Geometry
     }
 
     /// <summary>A hatch pattern filling the region inside a closed boundary curve.</summary>
-    public class Hatch : GeometryBase
+    public class Hatch
     {
-        private Hatch(Curve boundary, int patternIndex, double rotation, double scale)
+        private Hatch()
         {
-            Boundary = boundary;
-            PatternIndex = patternIndex;
-            PatternRotation = rotation;
-            PatternScale = scale;
         }
-
-        internal Curve Boundary { get; }
-        internal int PatternIndex { get; }
-        internal double PatternRotation { get; }
-        internal double PatternScale { get; }
 
         /// <summary>One hatch when the curve is closed (its ends within tolerance), none otherwise.</summary>
         public static Hatch[] Create(Curve curve, int hatchPatternIndex, double rotationRadians, double scale, double tolerance)
         {
             bool closed = curve != null && curve.GetLength() > 0 && curve.PointAt(0).DistanceTo(curve.PointAtEnd) <= tolerance;
-            return closed ? new[] { new Hatch(curve, hatchPatternIndex, rotationRadians, scale) } : new Hatch[0];
+            return closed ? new[] { new Hatch() } : new Hatch[0];
         }
     }
 
     /// <summary>A text label at a point, drawn facing the screen.</summary>
-    public class TextDot : GeometryBase
+    public class TextDot
     {
         public TextDot(string text, Point3d location)
         {
             Text = text;
-            Point = location;
         }
 
         internal string Text { get; }
-        internal Point3d Point { get; }
         public string FontFace { get; set; }
         public int FontHeight { get; set; }
     }

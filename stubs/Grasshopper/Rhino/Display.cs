@@ -20,11 +20,9 @@ namespace Rhino.Display
         public DisplayMaterial(Color diffuse, double transparency)
         {
             Diffuse = diffuse;
-            Transparency = transparency;
         }
 
         internal Color Diffuse { get; }
-        internal double Transparency { get; }
     }
 
     /// <summary>A pen for outlines.</summary>
@@ -55,10 +53,10 @@ namespace Rhino.Display
     /// <summary>A view of the scene: its name ("Top", "Front", "Perspective", ...) and camera frame.</summary>
     public class RhinoViewport
     {
-        public string Name { get; set; } = "Top";
-        public Point3d CameraLocation { get; set; } = new Point3d(0, 0, 100);
-        public Vector3d CameraX { get; set; } = Vector3d.XAxis;
-        public Vector3d CameraY { get; set; } = Vector3d.YAxis;
+        public string Name { get; } = "Top";
+        public Point3d CameraLocation { get; } = new Point3d(0, 0, 100);
+        public Vector3d CameraX { get; } = Vector3d.XAxis;
+        public Vector3d CameraY { get; } = Vector3d.YAxis;
     }
 
     /// <summary>

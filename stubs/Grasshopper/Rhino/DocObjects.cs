@@ -1,7 +1,6 @@
 // Stand-in for RhinoCommon (the Rhino 3D SDK), written from the plug-in's calls:
 // the document objects of Rhino.DocObjects (attributes, layers, groups, hatch patterns, text alignment).
 using System.Collections.Generic;
-using Rhino.Geometry;
 
 namespace Rhino.DocObjects
 {
@@ -75,22 +74,5 @@ namespace Rhino.DocObjects
             if (!_groups.Contains(groupIndex))
                 _groups.Add(groupIndex);
         }
-
-        public int[] GetGroupList() => _groups.ToArray();
-    }
-
-    /// <summary>An object added to a document: its id, geometry and attributes.</summary>
-    public class RhinoObject
-    {
-        internal RhinoObject(System.Guid id, GeometryBase geometry, ObjectAttributes attributes)
-        {
-            Id = id;
-            Geometry = geometry;
-            Attributes = attributes;
-        }
-
-        public System.Guid Id { get; }
-        public GeometryBase Geometry { get; }
-        public ObjectAttributes Attributes { get; }
     }
 }

@@ -1,25 +1,14 @@
 // Stand-in for RhinoCommon (the Rhino 3D SDK), written from the plug-in's calls:
 // points, vectors, intervals, planes and boxes of Rhino.Geometry, with real vector math.
-using System.Globalization;
 
 namespace Rhino.Geometry
 {
-    /// <summary>Base of every geometry object (meshes, curves, surfaces, hatches, dots).</summary>
-    public abstract class GeometryBase
-    {
-    }
-
-    /// <summary>A point in 2d screen space.</summary>
+    /// <summary>A point in 2d screen space (its coordinates are not kept: nothing reads them back).</summary>
     public struct Point2d
     {
         public Point2d(double x, double y)
         {
-            X = x;
-            Y = y;
         }
-
-        public double X { get; }
-        public double Y { get; }
     }
 
     /// <summary>A point in 3d space.</summary>
@@ -41,8 +30,6 @@ namespace Rhino.Geometry
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
         internal double DistanceTo(Point3d other) => (this - other).Length;
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", X, Y, Z);
     }
 
     /// <summary>A vector in 3d space.</summary>
@@ -88,8 +75,6 @@ namespace Rhino.Geometry
             double tolerance = System.Math.Cos(System.Math.PI / 180);
             return cos >= tolerance ? 1 : cos <= -tolerance ? -1 : 0;
         }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", X, Y, Z);
     }
 
     /// <summary>A numeric domain from T0 to T1 (T0 may be larger than T1).</summary>
@@ -108,8 +93,6 @@ namespace Rhino.Geometry
 
         /// <summary>The value at the normalized parameter t (0 = T0, 1 = T1).</summary>
         internal double ParameterAt(double t) => T0 + t * (T1 - T0);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1}", T0, T1);
     }
 
     /// <summary>An origin with an orthonormal, right-handed frame (Z = X x Y).</summary>
@@ -156,37 +139,14 @@ namespace Rhino.Geometry
         internal Point3d PointAt(double u, double v, double w = 0) => Origin + XAxis * u + YAxis * v + ZAxis * w;
     }
 
-    /// <summary>An axis-aligned box given by its corners; Empty is an invalid box that any union replaces.</summary>
+    /// <summary>An axis-aligned box given by its corners (not kept: nothing reads them back); Empty is the invalid box.</summary>
     public struct BoundingBox
     {
         public BoundingBox(Point3d min, Point3d max)
         {
-            Min = min;
-            Max = max;
         }
 
-        public static BoundingBox Empty => new BoundingBox(
-            new Point3d(double.PositiveInfinity, double.PositiveInfinity, double.PositiveInfinity),
-            new Point3d(double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity));
-
-        public Point3d Min { get; }
-        public Point3d Max { get; }
-        public bool IsValid => Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z;
-
-        /// <summary>Grows this box to hold other too (an invalid box is ignored).</summary>
-        public void Union(BoundingBox other) => this = Union(this, other);
-
-        public static BoundingBox Union(BoundingBox a, BoundingBox b)
-        {
-            if (!a.IsValid)
-                return b;
-            if (!b.IsValid)
-                return a;
-
-            return new BoundingBox(
-                new Point3d(System.Math.Min(a.Min.X, b.Min.X), System.Math.Min(a.Min.Y, b.Min.Y), System.Math.Min(a.Min.Z, b.Min.Z)),
-                new Point3d(System.Math.Max(a.Max.X, b.Max.X), System.Math.Max(a.Max.Y, b.Max.Y), System.Math.Max(a.Max.Z, b.Max.Z)));
-        }
+        public static BoundingBox Empty => default;
     }
 
     /// <summary>A box spanned by three intervals along the axes of a plane.</summary>

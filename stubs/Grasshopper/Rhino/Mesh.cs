@@ -39,7 +39,7 @@ namespace Rhino.Geometry
     }
 
     /// <summary>A polygon mesh of vertices and faces whose corners index the vertices.</summary>
-    public class Mesh : GeometryBase
+    public class Mesh
     {
         public MeshVertexList Vertices { get; } = new MeshVertexList();
         public MeshFaceList Faces { get; } = new MeshFaceList();
@@ -83,7 +83,7 @@ namespace Rhino.Geometry
     }
 
     /// <summary>A surface that can be tessellated into a mesh.</summary>
-    public abstract class Surface : GeometryBase
+    public abstract class Surface
     {
         internal abstract Mesh ToMesh();
     }

@@ -37,29 +37,16 @@ namespace Rhino
 
 namespace Rhino.DocObjects.Tables
 {
-    /// <summary>The objects of a document, in the order they were added.</summary>
-    public class ObjectTable : IEnumerable<RhinoObject>
+    /// <summary>The objects of a document (none are kept: nothing reads them back).</summary>
+    public class ObjectTable
     {
-        private readonly List<RhinoObject> _objects = new List<RhinoObject>();
-
         internal ObjectTable()
         {
         }
 
-        /// <summary>Adds the mesh with a copy of the attributes; Guid.Empty when the mesh is not valid.</summary>
-        public System.Guid AddMesh(Mesh mesh, ObjectAttributes attributes)
-        {
-            if (mesh == null || !mesh.IsValid)
-                return System.Guid.Empty;
-
-            var id = System.Guid.NewGuid();
-            _objects.Add(new RhinoObject(id, mesh, attributes?.Duplicate() ?? new ObjectAttributes()));
-            return id;
-        }
-
-        public IEnumerator<RhinoObject> GetEnumerator() => _objects.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        /// <summary>Adds the mesh: a new id, or Guid.Empty when the mesh is not valid.</summary>
+        public System.Guid AddMesh(Mesh mesh, ObjectAttributes attributes) =>
+            mesh == null || !mesh.IsValid ? System.Guid.Empty : System.Guid.NewGuid();
     }
 
     /// <summary>The layers of a document; a layer's index is its place in the table.</summary>

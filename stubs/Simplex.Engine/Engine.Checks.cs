@@ -317,7 +317,7 @@ namespace Simplex.Engine
             return q0;
         }
 
-        /// <summary>Moment, shear and anchorage of one rebar group in one combination.</summary>
+        /// <summary>Moment, shear, anchorage and ("Sls*" types) stresses of one rebar group in one combination.</summary>
         private static List<ControlData> GroupChecks(Fdn f, Comb c, string name, Group grp, Layer lay, double fyk, DetailedFoundationDesign r)
         {
             Bar b = GetBar(f, grp, lay);
@@ -331,12 +331,22 @@ namespace Simplex.Engine
             double lb = b.Phi / 4 * (um * fyk / 1.15) / (2.25 * 0.7 * 0.3 * Math.Pow(f.Fck, 2.0 / 3) / 1.5);
             (r.EffectiveDepth, r.Cantilever, r.Pressure, r.Moment, r.MomentResistance, r.SteelArea) = (b.D, b.A, p, m, mrd, b.As);
             (r.ShearForce, r.ShearResistance, r.AnchorageLength, r.AvailableLength) = (ved, vrd, lb, b.A - b.Cover);
-            return new List<ControlData>
+            var controls = new List<ControlData>
             {
                 Control("Moment" + title, name, um, b.Top ? ControlTypeConcrete.ControlTypeConcreteMomentneg : ControlTypeConcrete.ControlTypeConcreteMomentpos),
                 Control("Shear" + title, name, Util(ved, vrd), ControlTypeConcrete.ControlTypeConcreteShear),
                 Control("Anchorage" + title, name, Util(lb, b.A - b.Cover), b.Top ? ControlTypeConcrete.ControlTypeConcreteLbdTop : ControlTypeConcrete.ControlTypeConcreteLbdBottom)
             };
+            if (c.Sls)
+            {
+                // stress limitation on the cracked elastic section, alpha_e = 15
+                double ar = 15 * Util(b.As, b.W * b.D);
+                double x = b.D * (Math.Sqrt(ar * ar + 2 * ar) - ar);
+                double z = b.D - x / 3;
+                controls.Add(Control("Steel stress" + title, name, Util(Util(m, b.As * z), 0.8 * fyk * 1e6), ControlTypeConcrete.SteelStress));
+                controls.Add(Control("Concrete stress" + title, name, Util(Util(2 * m, b.W * x * z), 0.6 * f.Fck * 1e6), ControlTypeConcrete.ConcreteStress));
+            }
+            return controls;
         }
 
         /// <summary>Column compression (returned apart, for the Rc summaries) and punching at the column face and at 2d.</summary>

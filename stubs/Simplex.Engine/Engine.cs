@@ -23,14 +23,17 @@
 //   M_Rd = As fyk / 1.15 0.9 d (Momentpos bottom, Momentneg top); Shear p w (a - d) against
 //   V_Rd,c = 0.12 k (100 rho fck)^(1/3) w d, k = min(2, 1 + sqrt(200 / d[mm])), rho = min(0.02, As / (w d));
 //   LbdBottom / LbdTop: l_b,rqd = phi/4 (u_M fyk / 1.15) / (2.25 0.7 0.3 fck^(2/3) / 1.5) against a - cover.
+//   "Sls*" types, same M, w, As, d (EN 1992-1-1 7.2, cracked section, alpha_e = 15): rho = As / (w d),
+//   x = d (sqrt((alpha_e rho)^2 + 2 alpha_e rho) - alpha_e rho), z = d - x/3; SteelStress sigma_s = M / (As z)
+//   against 0.8 fyk; ConcreteStress sigma_c = 2 M / (w x z) against 0.6 fck.
 //   CompressionStress |N| / (bx by) against fcd = fck / 1.5; PunchingColumn |N| / (2 (bx + by) d) against
 //   0.4 0.6 (1 - fck/250) fcd; PunchingPerimeter (point foundations) at 2d: u1 = 2 (bx + by) + 4 pi d,
 //   |N| (1 - A1 / (B L)) / (u1 d) against 0.12 k (100 rho fck)^(1/3). Without rebars: Unreinforced
 //   6 M / (w H^2) against fctd = 0.7 fctm / 1.5 (fctm EN 1992-1-1 Table 3.1). fck, fyk: the first number in
 //   the material name (C30/37 -> 30 MPa, B500 -> 500 MPa).
 // Where the formulas above leave it open (this replacement's choices):
-// - Every check runs for every combination; Settlement only for "Sls*" ones. A utilisation with nothing to
-//   resist a positive action is infinite.
+// - Every check runs for every combination; Settlement and the stresses only for "Sls*" ones. A utilisation
+//   with nothing to resist a positive action is infinite.
 // - A circular point foundation is refused with an Error entry (it has no column size to check).
 // - Input it cannot check (no foundation, a size <= 0, no combination, no soil, a strength not in a material
 //   name) gives one Error entry "Code check: ..." and no results. The trailing bool arguments are not used.
@@ -41,7 +44,7 @@
 // - One Rc summary per bar direction present; CompressionStress goes into each; the punching and Unreinforced controls into the foundation
 //   summary (where FoundationResults reads them).
 // - Auto-design: a step <= 0, more than 1e6 size candidates or 1e4 spacings: "MSG_too_small_step_size". Rebars
-//   are designed group by group against that group's moment, shear and anchorage; the cover is the request's
+//   are designed group by group against that group's moment, shear, anchorage and stresses; the cover is the request's
 //   (Distances, by layer guid), else the layer's own; the group keeps its bar material.
 // - RunFoundationDesign's log entries go into the returned copy and also into the Log of the data passed in
 //   (the Design component reads them there).

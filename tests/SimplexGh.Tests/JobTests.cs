@@ -283,6 +283,12 @@ namespace SimplexGh.Tests
                 Assert.Equal(2, Out(results, "Bearing").Count);
                 Assert.NotEmpty(Out(results, "Moment+"));
             }
+            // SLS1 in either direction: p = 450 kN / (1.6 m)^2, a = (1.6 - 0.3) / 2, d = 0.4 - 0.056, 12 mm bars at 150 mm
+            double m = 450e3 / 1.6 * 0.65 * 0.65 / 2, ar = 15 * Math.PI * 0.012 * 0.012 / 4 / 0.15 / 0.344;
+            double x = 0.344 * (Math.Sqrt(ar * ar + 2 * ar) - ar), u = Math.Round(2 * m / (1.6 * x * (0.344 - x / 3)) / 18e6, 6);
+            var stresses = Out(definition.Doc.Objects.OfType<FoundationResult_OBSOLETE_1_2_0>().Single(), "CompressionStress");
+            Assert.Equal(new[] { ("Concrete stress x bottom", u), ("Concrete stress y bottom", u) },
+                stresses.Select(s => Ng.Result.Control.ControlData.Parser.ParseJson((string)s)).Select(c => (c.Title, Math.Round(c.Utilization, 6))));
         }
 
         [Fact]

@@ -10,8 +10,6 @@ namespace SimplexGh.Menu
     /// </summary>
     public static class MenuLoad
     {
-        private static ToolStripMenuItem _logoutItem;
-
         /// <summary>
         /// Runs once, when the canvas is created.
         /// </summary>
@@ -19,12 +17,9 @@ namespace SimplexGh.Menu
         {
             Instances.CanvasCreated -= OnStartup;
             var mainMenu = Instances.DocumentEditor.MainMenuStrip;
-            if (mainMenu.Items.ContainsKey("Simplex")) { return; }
-
-            var simplexMenu = new ToolStripMenuItem("Simplex") { Name = "Simplex" };
+            var simplexMenu = new ToolStripMenuItem("Simplex");
             simplexMenu.DropDownItems.Add(new ToolStripMenuItem("Login", null, Login_Click));
-            _logoutItem = new ToolStripMenuItem("Logout", null, Logout_Click) { Enabled = false };
-            simplexMenu.DropDownItems.Add(_logoutItem);
+            simplexMenu.DropDownItems.Add(new ToolStripMenuItem("Logout", null, Logout_Click));
             mainMenu.Items.Add(simplexMenu);
         }
 
@@ -32,7 +27,7 @@ namespace SimplexGh.Menu
         {
             try
             {
-                if (await Authentication.Login(Authentication.PribedexAuth)) { _logoutItem.Enabled = true; }
+                await Authentication.Login(Authentication.PribedexAuth);
             }
             catch (Exception ex)
             {
@@ -44,7 +39,7 @@ namespace SimplexGh.Menu
         {
             try
             {
-                if (await Authentication.Logout()) { _logoutItem.Enabled = false; }
+                await Authentication.Logout();
             }
             catch (Exception ex)
             {

@@ -115,14 +115,10 @@ namespace SimplexGh.UIWidgets
         public List<EvaluationUnit> Units { get; } = new List<EvaluationUnit>();
 
         /// <summary>
-        /// Adds a unit; a unit name may be registered only once.
+        /// Adds a unit.
         /// </summary>
         public void RegisterUnit(EvaluationUnit unit)
         {
-            if (Units.Any(u => u.Name == unit.Name))
-            {
-                throw new ArgumentException($"An evaluation unit named '{unit.Name}' is already registered.");
-            }
             Units.Add(unit);
         }
     }

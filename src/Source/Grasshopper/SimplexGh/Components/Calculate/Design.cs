@@ -405,7 +405,7 @@ namespace SimplexGh
                         Id = new Id { Guid = new Guid(reinf.Id.Guid), Name = reinf.Id.Name },
                         Diameter = grp.Diameter,
                         Spacing = reinf.S,
-                        ConcreteCover = reinf.D - grp.Diameter / 2.0,
+                        ConcreteCover = reinf.D - grp.Diameter / 2,
                         Zone = side,
                         Material = reinforcing,
                         Color = color

@@ -34,7 +34,12 @@ namespace StruOM
             {
                 if (!array.GetType().GetElementType().IsPrimitive)
                     for (int i = 0; i < array.Length; i++)
-                        array.SetValue(Copy(array.GetValue(i), copies), i);
+                    {
+                        var index = new int[array.Rank];
+                        for (int r = array.Rank - 1, rest = i; r >= 0; rest /= array.GetLength(r), r--)
+                            index[r] = array.GetLowerBound(r) + rest % array.GetLength(r);
+                        array.SetValue(Copy(array.GetValue(index), copies), index);
+                    }
                 return copy;
             }
             for (var type = obj.GetType(); type != null; type = type.BaseType)

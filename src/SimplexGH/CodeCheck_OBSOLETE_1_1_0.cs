@@ -39,7 +39,8 @@ namespace SimplexGh
             StruOM.Project project = null;
             bool run = true;
 
-            DA.GetData(0, ref project);
+            if (!DA.GetData(0, ref project))
+                return;
             project = project.DeepClone();
             DA.GetData(1, ref run);
 

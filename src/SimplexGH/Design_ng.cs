@@ -170,7 +170,7 @@ namespace SimplexGh
                 {
                     RnfrDia = diams,
                     SpacingLimits = new StruOM.Calculate.Interval(intervalSpacing.Min, intervalSpacing.Max, stepSizeSpacing),
-                    RnfrMatGuid = new Guid(p.Data.Input.Structures[0].Elements[0].Foundation.SimpleFoundation.ConcreteParameters.Rebars.Grps[0].MtrlGuid)
+                    RnfrMatGuid = p.Data.Input.Structures[0].Elements[0].Foundation.SimpleFoundation.ConcreteParameters.Rebars.Grps.Select(g => new Guid(g.MtrlGuid)).FirstOrDefault()
                 }
             };
             StruOM.Calculate.AutoDesign stag2sgAutoDesign = new StruOM.Calculate.AutoDesign

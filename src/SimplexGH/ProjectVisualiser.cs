@@ -670,7 +670,7 @@ namespace SimplexGh
             var concrMeanTensileStrength = foundation.Material.GetConcreteMeanTensileStrength();
             var rebarYieldStrength = rebars[0].Layer.Material.GetRebarYieldStrength();
 
-            double rho = Math.Min(0.0013, 0.26 * (concrMeanTensileStrength / rebarYieldStrength));
+            double rho = Math.Max(0.0013, 0.26 * (concrMeanTensileStrength / rebarYieldStrength));
 
             var layersTop = rebars.Select(r => r.Layer).Where(l => l.Zone == FoundationSide.Top);
             var layersBot = rebars.Select(r => r.Layer).Where(l => l.Zone == FoundationSide.Bottom);
@@ -997,7 +997,8 @@ namespace SimplexGh
                 ldName = ldModel.Combinations[0].Name;
 
             // Get load elements from the project
-            var loadCase = ldModel.GetLoadCasesByCombination(ldName).FirstOrDefault(lc => lc.Name != "SW");   // Get base action (excluding SelfWeight)
+            var loadCase = ldModel.GetLoadCasesByCombination(ldName).FirstOrDefault(lc => lc.Name != "SW")   // Get base action (excluding SelfWeight)
+                ?? throw new InvalidOperationException($"No load combination named {ldName} in project model.");
             var loads = ldModel.GetLoadsByLoadCase(loadCase);
 
             // Set results label
@@ -1362,7 +1363,7 @@ namespace SimplexGh
                 args.Display.DrawCurve(ld, _loadGeometryColor, 2);
 
                 double hgt = _loadGeomArrowHeadSize;
-                var dir = ld.TangentAt(ld.GetLength());
+                var dir = ld.TangentAtEnd;
                 var pnt = ld.PointAtEnd;
 
                 if (ld.TryGetArc(out Arc arc))

@@ -140,6 +140,15 @@ namespace SimplexGh.Tests
         }
 
         [Fact]
+        public void DeepClone_CopiesTheElementsOfMultidimensionalArrays()
+        {
+            var layers = new[,] { { new StruOM.Layer(), new StruOM.Layer { Diameter = 16 } } };
+            var copy = StruOM.ObjectExtensions.DeepClone(layers);
+            Assert.NotSame(layers[0, 1], copy[0, 1]);
+            Assert.Equal(16, copy[0, 1].Diameter);
+        }
+
+        [Fact]
         public void ConvertTo_CarriesEveryInput()
         {
             var definition = SolveDefinition();

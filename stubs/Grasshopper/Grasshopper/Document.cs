@@ -18,13 +18,14 @@ namespace Grasshopper.Kernel
 
         public GH_SolutionState SolutionState { get; private set; }
 
-        /// <summary>Adds an object (it is expired); with update, a solution follows.</summary>
+        /// <summary>Adds an object (it is expired), calls AddedToDocument; with update, a solution follows.</summary>
         public bool AddObject(IGH_DocumentObject obj, bool update)
         {
             if (!(obj is GH_DocumentObject docObject) || m_objects.Contains(obj))
                 return false;
             m_objects.Add(obj);
             docObject.m_document = this;
+            docObject.AddedToDocument(this);
             if (obj is GH_ActiveObject active)
                 active.m_expired = true;
             if (update)

@@ -53,6 +53,7 @@ namespace Grasshopper.Kernel
         public void OnObjectChanged(GH_ObjectEventType type) => ObjectChanged?.Invoke(this, new GH_ObjectChangedEventArgs(type));
 
         public virtual void ExpirePreview(bool redraw) { }
+        public virtual void AddedToDocument(GH_Document document) { }
         public virtual void RemovedFromDocument(GH_Document document) { }
         public virtual void DocumentContextChanged(GH_Document document, GH_DocumentContext context) { }
 

@@ -20,6 +20,7 @@ namespace Rhino.Geometry
         internal abstract Point3d PointAt(double t);
 
         public Point3d PointAtEnd => PointAt(GetLength());
+        public Vector3d TangentAtEnd => TangentAt(GetLength());
 
         public virtual bool TryGetArc(out Arc arc)
         {

@@ -255,7 +255,7 @@ namespace SimplexGh
       }
       else if (direction != string.Empty)
       {
-        int removeIndex = direction == "X" ? 1 : 0;
+        int removeIndex = direction == "X" ? 1 : direction == "Y" ? 0 : throw new Exception("Only values in X or Y direction can be returned!");
 
         cdMomentPos.RemoveAt(removeIndex);
         cdMomentNeg.RemoveAt(removeIndex);

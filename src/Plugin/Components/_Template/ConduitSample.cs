@@ -161,7 +161,7 @@ namespace SimplexGh
         case GH_DocumentContext.Loaded:
         case GH_DocumentContext.Open:
 
-          _conduit.Enabled = _activeRendering;
+          RefreshViewportData();
           break;
 
         case GH_DocumentContext.Close:
@@ -174,6 +174,13 @@ namespace SimplexGh
           _conduit.Dispose();
           break;
       }
+    }
+
+    public override void AddedToDocument(GH_Document document)
+    {
+      base.AddedToDocument(document);
+      ObjectChanged -= OnObjectChanged;
+      ObjectChanged += OnObjectChanged;
     }
 
     public override void RemovedFromDocument(GH_Document document)

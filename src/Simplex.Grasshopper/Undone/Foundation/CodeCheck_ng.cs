@@ -40,7 +40,8 @@ namespace SimplexGh
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             Ng.Frontend.Foundation.Project proj = null;
-            DA.GetData(0, ref proj);
+            if (!DA.GetData(0, ref proj))
+                return;
 
             var res = Engine.RunFoundationCodeCheck(proj.Data, Authentication.AccessToken, false, false);
 

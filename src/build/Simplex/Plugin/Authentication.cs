@@ -99,9 +99,9 @@ namespace SimplexGh
             {
                 loginResult = await client.LoginAsync(extraParameters);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // ignored
+                loginResult = new LoginResult("error", e.Message);
             }
 
             //If login failed return false

@@ -209,7 +209,7 @@ namespace SimplexGh
             }
             else if (direction != string.Empty)
             {
-                int removeIndex = direction == "X" ? 1 : 0;
+                int removeIndex = direction == "X" ? 1 : direction == "Y" ? 0 : throw new Exception("Only values in X or Y direction can be returned!");
                 maxMomentPos_MomentControls.RemoveAt(removeIndex);
                 maxMomentNeg_MomentControls.RemoveAt(removeIndex);
                 maxShear_ShearControls.RemoveAt(removeIndex);
@@ -288,7 +288,7 @@ namespace SimplexGh
             DA.SetDataList(2, maxMomentPos_MomentControls.Where(x => x != null));
             DA.SetDataList(3, maxMomentNeg_MomentControls.Where(x => x != null));
             DA.SetDataList(4, maxShear_ShearControls.Where(x => x != null));
-            DA.SetDataList(5, maxConcreteStress_StressControls.Where(x => x != null));
+            DA.SetDataList(5, maxStrCompressStress_MomentControls.Where(x => x != null));
             DA.SetDataList(6, lbd_topControls.Where(x => x != null).Where(x => x != null));
             DA.SetDataList(7, lbd_bottomControls.Where(x => x != null));
             DA.SetDataList(8, punchings.Where(x => x != null));

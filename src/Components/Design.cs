@@ -305,9 +305,9 @@ namespace SimplexGh
                 return;
             }
 
-            this.ErrorHandler(data, out bool result1);
+            this.ErrorHandler(data, out bool hasErrors);
 
-            if (result1)
+            if (hasErrors)
             {
                 DA.SetDataList(1, data.Log.Entries.Select(x => x.Text).ToList());
                 return;
@@ -432,9 +432,9 @@ namespace SimplexGh
             }
 
             Data finalResult = Engine.RunFoundationCodeCheck(data, Authentication.AccessToken, false, false);
-            this.ErrorHandler(finalResult, out result1);
+            this.ErrorHandler(finalResult, out hasErrors);
 
-            if (result1)
+            if (hasErrors)
             {
                 DA.SetDataList(1, finalResult.Log.Entries.Select(x => x.Text).ToList());
             }

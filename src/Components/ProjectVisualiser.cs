@@ -176,14 +176,14 @@ namespace SimplexGh
             _checkboxParams.GhostReinf.ShowToolTip = true;
             _checkboxParams.Soil.ShowToolTip = true;
 
-            _checkboxParams.TextOverlay.ValueChanged += OnCheckboxChanged1;
-            _checkboxParams.ElemID.ValueChanged += OnCheckboxChanged1;
-            _checkboxParams.LoadValues.ValueChanged += OnCheckboxChanged1;
-            _checkboxParams.Forces.ValueChanged += OnCheckboxChanged1;
-            _checkboxParams.MatName.ValueChanged += OnCheckboxChanged1;
-            _checkboxParams.Reinf.ValueChanged += OnCheckboxChanged1;
-            _checkboxParams.GhostReinf.ValueChanged += OnCheckboxChanged2;
-            _checkboxParams.Soil.ValueChanged += OnCheckboxChanged1;
+            _checkboxParams.TextOverlay.ValueChanged += OnCheckboxChanged;
+            _checkboxParams.ElemID.ValueChanged += OnCheckboxChanged;
+            _checkboxParams.LoadValues.ValueChanged += OnCheckboxChanged;
+            _checkboxParams.Forces.ValueChanged += OnCheckboxChanged;
+            _checkboxParams.MatName.ValueChanged += OnCheckboxChanged;
+            _checkboxParams.Reinf.ValueChanged += OnCheckboxChanged;
+            _checkboxParams.GhostReinf.ValueChanged += OnGhostReinfCheckboxChanged;
+            _checkboxParams.Soil.ValueChanged += OnCheckboxChanged;
 
             _checkboxParams.TextOverlay.Active = true;
             _checkboxParams.ElemID.Active = false;
@@ -1640,12 +1640,12 @@ namespace SimplexGh
 
         #region Component state handling
 
-        private void OnCheckboxChanged1(object sender, EventArgs e)
+        private void OnCheckboxChanged(object sender, EventArgs e)
         {
             SetModelProps((sender as MenuCheckBox).Active == false);
         }
 
-        private void OnCheckboxChanged2(object sender, EventArgs e)
+        private void OnGhostReinfCheckboxChanged(object sender, EventArgs e)
         {
             SetModelProps(false);
         }
@@ -1676,14 +1676,14 @@ namespace SimplexGh
 
             //--------------------------------------------------
 
-            _checkboxParams.TextOverlay.ValueChanged -= OnCheckboxChanged1;
-            _checkboxParams.ElemID.ValueChanged -= OnCheckboxChanged1;
-            _checkboxParams.LoadValues.ValueChanged -= OnCheckboxChanged1;
-            _checkboxParams.Forces.ValueChanged -= OnCheckboxChanged1;
-            _checkboxParams.MatName.ValueChanged -= OnCheckboxChanged1;
-            _checkboxParams.Reinf.ValueChanged -= OnCheckboxChanged1;
-            _checkboxParams.GhostReinf.ValueChanged -= OnCheckboxChanged2;
-            _checkboxParams.Soil.ValueChanged -= OnCheckboxChanged1;
+            _checkboxParams.TextOverlay.ValueChanged -= OnCheckboxChanged;
+            _checkboxParams.ElemID.ValueChanged -= OnCheckboxChanged;
+            _checkboxParams.LoadValues.ValueChanged -= OnCheckboxChanged;
+            _checkboxParams.Forces.ValueChanged -= OnCheckboxChanged;
+            _checkboxParams.MatName.ValueChanged -= OnCheckboxChanged;
+            _checkboxParams.Reinf.ValueChanged -= OnCheckboxChanged;
+            _checkboxParams.GhostReinf.ValueChanged -= OnGhostReinfCheckboxChanged;
+            _checkboxParams.Soil.ValueChanged -= OnCheckboxChanged;
 
             _coloringButtons.ValueChanged -= OnRadioButtonChanged;
 

@@ -263,7 +263,7 @@ namespace SimplexGh
 					Distances = distances
 				}
 			};
-			var settigns = new StruOM.Calculate.AutoDesign()
+			var autoDesign = new StruOM.Calculate.AutoDesign()
 			{
 				Active = true,
 				Settings = designSettings
@@ -297,7 +297,7 @@ namespace SimplexGh
 				}
 				ngOutput = Simplex.Engine.Engine.RunFoundationDesign(
 						ngProject.Data,
-						settigns.ConvertTo(),
+						autoDesign.ConvertTo(),
 						Authentication.AccessToken,
 						designFoundationSize,
 						false,

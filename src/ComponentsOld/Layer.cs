@@ -65,10 +65,10 @@ namespace SimplexGh
             string material = Material.B500;
             DA.GetData(5, ref material);
 
-            Material material_enum = Materials.FromName(material, StruOM.Materials.MaterialType.SteelBars);
+            Material reinf_mat = Materials.FromName(material, StruOM.Materials.MaterialType.SteelBars);
             StruOM.FoundationSide zone_enum = (StruOM.FoundationSide)Enum.Parse(typeof(StruOM.FoundationSide), zone);
 
-            StruOM.Layer layer = new StruOM.Layer(diameter, spacing, concCover, sideCover, material_enum, zone_enum, "layer");
+            StruOM.Layer layer = new StruOM.Layer(diameter, spacing, concCover, sideCover, reinf_mat, zone_enum, "layer");
             layer.Id.Name = zone_enum.ToString() + "_lay";
             DA.SetData(0, layer);
         }

@@ -150,7 +150,7 @@ namespace SimplexGh
             DA.GetData(7, ref catLife);
             var life_cat = (StruOM.Settings.LifeCategory)Enum.Parse(typeof(StruOM.Settings.LifeCategory), catLife);
 
-            var val = new StruOM.Settings.Concrete.ConcreteSettings()
+            var concSettings = new StruOM.Settings.Concrete.ConcreteSettings()
             {
                 CrackConvergence = crack,
                 FoundationDistribution = foundationDistribution,
@@ -162,7 +162,7 @@ namespace SimplexGh
                 LifeCategory = life_cat
             };
 
-            DA.SetData(0, val);
+            DA.SetData(0, concSettings);
             return;
         }
 

@@ -102,7 +102,7 @@ namespace SimplexGh
             DA.GetData(4, ref punching);
             var soilPunching = (SoilPunching)Enum.Parse(typeof(SoilPunching), punching);
 
-            var val = new StruOM.Settings.Soil.SoilSettings()
+            var soilSettings = new StruOM.Settings.Soil.SoilSettings()
             {
                 DesignApproach = da,                
                 GeotechnicalCategory = gCat,
@@ -111,7 +111,7 @@ namespace SimplexGh
                 SoilPunching = soilPunching
             };
 
-            DA.SetData(0, val);
+            DA.SetData(0, soilSettings);
             return;
         }
 

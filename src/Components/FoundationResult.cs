@@ -369,7 +369,7 @@ namespace SimplexGh
 
       DA.SetDataList(5, cdCompressionStress.Where(x => x != null));
 
-      DA.SetDataList(6, cd_lbdTop.Where(x => x != null).Where(x => x != null));
+      DA.SetDataList(6, cd_lbdTop.Where(x => x != null));
 
       DA.SetDataList(7, cd_lbdBottom.Where(x => x != null));
 

@@ -465,7 +465,7 @@ namespace SimplexGh
             var supBox = new Box(fndPlaneOffsetted,
                                      new Interval(-supWidth / 2, supWidth / 2),
                                      new Interval(-supLength / 2, supLength / 2),
-                                     new Interval(0, 0.5));
+                                     new Interval(0, _supStrHeight));
             var supMesh = Mesh.CreateFromBox(supBox, 1, 1, 1);
             fndGeom.Add(supMesh, fndColor);
 
@@ -894,7 +894,7 @@ namespace SimplexGh
                 _soilGeometryData.Add(new MeshGeometryData(mesh, stratums[i].Color));
 
                 var labelPos = stratumBox.PointAt(1, 0, 1);
-                var labelText = $"{((IdElement)stratums[i]).Id.Name} [{upperLevel:F2}, {lowerLevel:F2}]";
+                var labelText = $"{stratums[i].Id.Name} [{upperLevel:F2}, {lowerLevel:F2}]";
                 var label = new LabelData(labelText, labelPos, stratums[i].Color);
                 labels.Add(label);
 

@@ -236,7 +236,7 @@ namespace SimplexGh
                     ConcreteCover = layerStru.D - grp.Diameter / 2.0,
                     Zone = (StruOM.FoundationSide)layerStru.Zone
                 };
-                ((StruOM.IdElement)layer).Id = new StruOM.Id { Guid = new Guid(layerStru.Id.Guid), Name = layerStru.Id.Name };
+                layer.Id = new StruOM.Id { Guid = new Guid(layerStru.Id.Guid), Name = layerStru.Id.Name };
                 layer.Material = null;
                 var rebar = new StruOM.Rebar { Layer = layer, Direction = new StruOM.Geometry.Vector3d(grp.Direction.X, grp.Direction.Y, grp.Direction.Z) };
                 rebars.Add(rebar);

@@ -100,7 +100,7 @@ namespace SimplexGh
             unit.Inputs.Last().Parameter.Optional = true;
             unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_Number(), "EccentricityX", "ex", "Eccentricity in width direction [m].", GH_ParamAccess.item, new GH_Number(0.0));
             unit.Inputs.Last().Parameter.Optional = true;
-            unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_String(), "Material", "Mat", $"Material of the foundation.\nConnect ValueList to get the options.", GH_ParamAccess.item, new GH_String((string)StruOM.Materials.Material.C32_40));
+            unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_String(), "Material", "Mat", $"Material of the foundation.\nConnect ValueList to get the options.", GH_ParamAccess.item, new GH_String(StruOM.Materials.Material.C32_40));
             unit.Inputs.Last().Parameter.Optional = true;
             unit.Inputs.Last().EnumInput = Utils.Materials.concreteMaterialNames;
             unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_GenericObject(), "Reinforcement", "Reinf", "Foundation reinforcement.", GH_ParamAccess.item);
@@ -155,7 +155,7 @@ namespace SimplexGh
             unit.Inputs.Last().Parameter.Optional = true;
             unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_Number(), "EccentricityY", "ey", "Eccentricity in length direction [m].", GH_ParamAccess.item, new GH_Number(0.0));
             unit.Inputs.Last().Parameter.Optional = true;
-            unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_String(), "Material", "Mat", $"Material of the foundation.\nConnect ValueList to get the options.", GH_ParamAccess.item, new GH_String((string)StruOM.Materials.Material.C32_40));
+            unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_String(), "Material", "Mat", $"Material of the foundation.\nConnect ValueList to get the options.", GH_ParamAccess.item, new GH_String(StruOM.Materials.Material.C32_40));
             unit.Inputs.Last().Parameter.Optional = true;
             unit.Inputs.Last().EnumInput = Utils.Materials.concreteMaterialNames;
             unit.RegisterInputParam(new Grasshopper.Kernel.Parameters.Param_GenericObject(), "Reinforcement", "Reinf", "Foundation reinforcement.", GH_ParamAccess.item);

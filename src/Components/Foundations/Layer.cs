@@ -62,7 +62,7 @@ namespace SimplexGh
             var reinf_mat = Materials.FromName(mat, MaterialType.SteelBars);
             var z = (FoundationSide)Enum.Parse(typeof(FoundationSide), zone);
             var layer = new StruOM.Layer(d, s, cc, sc, reinf_mat, z, "layer") { Color = color };
-            ((IdElement)layer).Id = new Id { Name = $"{zone}_lay" };
+            layer.Id = new Id { Name = $"{zone}_lay" };
             DA.SetData(0, layer);
         }
 

@@ -95,7 +95,7 @@ namespace SimplexGh
             var checkSettlement = true;
             DA.GetData(2, ref checkSettlement);
 
-            var absoluteSettlement = (double)20;
+            double absoluteSettlement = 20;
             DA.GetData(3, ref absoluteSettlement);
 
             string punching = "Type14";
